@@ -1,0 +1,16 @@
+namespace Core.Text.Menus.Setup.Advanced.PowerSavings
+{
+    /// <summary>
+    /// Chinese power savings restart notice. The second line is empty.
+    /// </summary>
+    public class Chinese : AbstractBaseClass
+    {
+        public Chinese()
+            : base()
+        {
+            RESET_WARNING_TITLE = "复位需要申请变更";
+            RESET_WARNING_LINE_1 = "该设置将不会生效，直到设备重启";
+            RESET_WARNING_LINE_2 = "";
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Core.Text.Menus.Setup.BacklightIntensity
+{
+    /// <summary>
+    /// Chinese backlight level names.
+    /// </summary>
+    public class Chinese : AbstractBaseClass
+    {
+        public Chinese()
+            : base()
+        {
+            DISABLED = "残疾人";
+            LOW = "宁静的";
+            MEDIUM = "高声";
+            HIGH = "缺省";
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Core.Text.Menus.Setup.SetDateTime {
+    public class Portuguese: AbstractBaseClass {
+        public Portuguese() {
+            // The trailing \n puts whatever follows the prompt on its own line.
+            SET_DATE_TIME_PROMPT = "Enter the current date and time below.\n";
+            // The \n breaks the message before the format hint, matching the English layout.
+            INVALID_DATE_TIME = "Invalid date or time. Use the following\nformat: month/day/year hour:minute";
+            SCROLL_UP_AND_DOWN_TO_CHANGE_VALUES = "Scroll up and down to change values.";
+            SCROLL_RIGHT_PAST_THE_DATE_ENTERED_TO_CONTINUE = "Scroll right past the date entered to continue.";
+            SCROLL_LEFT_PAST_THE_DATE_ENTERED_TO_ABORT = "Scroll left past the date entered to abort.";
+        }
+    }
+}

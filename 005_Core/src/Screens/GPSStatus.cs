@@ -1,0 +1,84 @@
+using System;
+
+using Core.Hardware;
+using Core.Text.Menus.Setup.GPSReceiver;
+using Core.Utils;
+
+namespace Core.Screens
+{
+	public class GPSStatus
+	{
+		private int offsetLATITUDE;
+		private int offsetLONGITUDE;
+		private int offsetSATELLITES_IN_VIEW;
+		private int offsetACCURACY;
+		private int offsetFIX_AQUIRED;
+		private int offsetUPDATED;
+		private int offsetCURRENT;
+
+		/// <summary>
+		/// Offsets are measured on every draw so the values line up right after labels of any
+		/// length in the chosen language.
+		/// </summary>
+		public void Draw()
+		{
+			// A language other than the four listed leaves this null and the measuring below
+			// throws.
+			AbstractBaseClass lNewLanguage = null;
+
+			if (OldSettings.Language == Text.Phrases.Language.ENGLISH)
+				lNewLanguage = new English();
+			else if (OldSettings.Language == Text.Phrases.Language.PORTUGESE)
+				lNewLanguage = new Portuguese();
+			else if (OldSettings.Language == Text.Phrases.Language.CHINESE)
+				lNewLanguage = new Chinese();
+			else if (OldSettings.Language == Text.Phrases.Language.SPANISH)
+				lNewLanguage = new Spanish();
+
+			offsetLATITUDE = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.LATITUDE);
+            offsetLONGITUDE = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.LONGITUDE);
+			offsetSATELLITES_IN_VIEW = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.SATELLITES_IN_VIEW);
+			offsetACCURACY = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.ACCURACY);
+			offsetFIX_AQUIRED = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.FIX_AQUIRED);
+			offsetUPDATED = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.UPDATED);
+			offsetCURRENT = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.CURRENT);
+
+            Drawing.ClearScreenBuffer();
+
+            /* Static text */
+            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.LATITUDE, 10, 10, true);
+            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.LONGITUDE, 10, 40, true);
+            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.SATELLITES_IN_VIEW, 10, 70, true);
+            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.ACCURACY, 10, 100, true);
+            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.FIX_AQUIRED, 10, 130, true);
+            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.UPDATED, 10, 160, true);
+            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.CURRENT, 10, 190, true);
+
+            /* Dynamic text */
+            try
+            {
+                SmallFont.DrawString(ref Display.Buffer, Utils.StringUtils.Format(GPS.Latitude, 5), offsetLATITUDE + 5, 10, true);
+                SmallFont.DrawString(ref Display.Buffer, Utils.StringUtils.Format(GPS.Longitude, 5), offsetLONGITUDE + 5, 40, true);
+                SmallFont.DrawString(ref Display.Buffer, GPS.Satellites.ToString(), offsetSATELLITES_IN_VIEW + 5, 70, true);
+                if (GPS.Fix)
+                {
+                    SmallFont.DrawString(ref Display.Buffer, Text.Phrases.Common.YES, offsetFIX_AQUIRED + 5, 130, true);
+                    // Accuracy is shown as HDOP with three decimals only when there is a fix.
+                    SmallFont.DrawString(ref Display.Buffer, Utils.StringUtils.Format(GPS.FixQuality, 3) + " HDOP", offsetACCURACY + 5, 100, true);
+                }
+                else
+                {
+                    SmallFont.DrawString(ref Display.Buffer, Text.Phrases.Common.NO, offsetFIX_AQUIRED + 5, 130, true);
+                    SmallFont.DrawString(ref Display.Buffer, "N/A", offsetACCURACY + 5, 100, true);
+                }
+
+                // LastUpdated is taken as ticks.
+                SmallFont.DrawString(ref Display.Buffer, new DateTime(GPS.LastUpdated).ToString(), offsetUPDATED + 5, 160, true);
+                SmallFont.DrawString(ref Display.Buffer, DateTime.Now.ToString(), offsetCURRENT + 5, 190, true);
+            }
+            catch { } // suppress, we tried
+
+            Display.Update(Display.Buffer);
+		}
+	}
+}

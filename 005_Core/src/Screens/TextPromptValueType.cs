@@ -1,0 +1,34 @@
+using System;
+using Microsoft.SPOT;
+using Microsoft.SPOT.Hardware;
+using Core.Base;
+using Core.Hardware;
+using Core.Settings.Model.Channels;
+using Core.Settings.Units;
+using Core.Status;
+using Core.UI;
+using Core.Utils;
+using Core.Volatile;
+
+namespace Core.Screens
+{
+    /// <summary>
+    /// Supports showing a string prompt where each individual letter can be altered.
+    /// </summary>
+    public enum TextPromptValueType
+    {
+        /// <summary>
+        /// Selects how the prompt text is read and edited. The Decimal_ values seem to give the
+        /// number of decimal places. Because Float comes before Decimal_4, the numeric values are
+        /// not in digit order.
+        /// </summary>
+        String,
+        Integer,
+        Decimal_1,
+        Decimal_2,
+        Decimal_3,
+        Float,
+        Decimal_4,
+        Decimal_5
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using Microsoft.SPOT;
+using Microsoft.SPOT.Hardware;
+using Core.Base;
+using Core.Hardware;
+using Core.Settings;
+using Core.Settings.Units;
+using Core.Status;
+using Core.Volatile;
+
+namespace Core.UI
+{
+    /// <summary>
+    /// A menu provides its item labels and a default item, and it handles key presses along with
+    /// their timestamps.
+    /// </summary>
+    public interface IMenu
+    {
+        Int32 DefaultItem();
+        String[] MenuItems();
+        void OnKeyDown(Int32 aKeyCode, DateTime aTimestamp);
+    }
+}
