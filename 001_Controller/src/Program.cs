@@ -46,7 +46,7 @@ namespace Controller
 			Version verObj = Assembly.GetExecutingAssembly().GetName().Version;
             Environment.Version = "v" + verObj.Major + "." + verObj.Minor + "." + verObj.Build + " build " + verObj.Revision;
 
-            MCU.Pins.SetLayout();
+            new MCU.Pins().SetLayout();
 
             // An unknown board layout beeps its code and cuts power. Execution still continues
             // afterward if the power switch does not act at once.
@@ -59,7 +59,7 @@ namespace Controller
 			Display.On();
 			if (PCB.PCBVersion == PCB.Version.BK_11)
 			{
-				Backlight.On(3);
+				Backlight.On((Backlight.IntensityLevel)3);
 			}
 
 			byte[] productionTestResults = new byte[6];
@@ -127,7 +127,7 @@ namespace Controller
 				// unit.
 				if (Core.Environment.BoardVersion >= 5 || !Core.Environment.IsF750)
 				{
-					Core.Hardware.Esp32.Deinit();
+					new Core.Hardware.Esp32().Deinit();
 				}
 
 				Core.Screens.GenericMessage.DrawCentered(Core.Text.Phrases.Common.SHUTTING_DOWN);
@@ -170,7 +170,7 @@ namespace Controller
         {
 			if (!Environment.SkipPost)
 			{
-				new SRAM();
+				new POST.SRAM();
                 Core.Utils.Debug.GC(true);
 			}
 
@@ -344,7 +344,7 @@ namespace Controller
 				GPS.Init();
 				if (Core.Environment.BoardVersion >= 5 || !Core.Environment.IsF750)
 				{
-					Core.Hardware.Esp32.Deinit();
+					new Core.Hardware.Esp32().Deinit();
 				}
 			}
 
@@ -393,7 +393,7 @@ namespace Controller
 				// fresh single readings.
 				for (int i = 0; i < 3; i++)
 				{
-					avgBatLevel += (float)Core.Hardware.Battery.GetUpdatedLevel();
+					avgBatLevel += (float)Core.Hardware.Battery.Update();
 					Thread.Sleep(100);
 				}
 
@@ -402,7 +402,7 @@ namespace Controller
 				// Below 5 the device powers off and Init returns without entering the main loop.
 				// From 5 up to below 10 only a warning is shown, and the screen is restored
 				// afterward.
-				if (Core.Hardware.Battery.GetUpdatedLevel() < 5)
+				if (Core.Hardware.Battery.Update() < 5)
 				{
 					BatteryLow.Draw(false);
 					Beeper.ErrorCode(Beeper.ERROR_BATTERY_LOW);
@@ -411,7 +411,7 @@ namespace Controller
 					PowerSwitch.Off();
 					return;
 				}
-				else if (Core.Hardware.Battery.GetUpdatedLevel() < 10)
+				else if (Core.Hardware.Battery.Update() < 10)
 				{
 					// Backs up the boot screen before the low-battery warning overwrites it, then
 					// restores it after the beep.
@@ -520,7 +520,7 @@ namespace Controller
 			if (Environment.RefreshOnAnyKey)
 			{
 				Environment.RefreshOnAnyKey = false;
-				Beeper.PlayKeypadSound();
+				KeyPad.PlaySound();
 				MenuController.Draw();
 			}
 			else if (data1 == KeyPad.KeyCode.Power)
@@ -579,7 +579,7 @@ namespace Controller
 			}
 			else
 			{
-				Beeper.PlayKeypadSound();
+				KeyPad.PlaySound();
 				MenuController.CurrentMenu.OnKeyDown((int)data1, time);
 			}
 

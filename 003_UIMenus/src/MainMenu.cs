@@ -1,9 +1,6 @@
 using System;
 using Microsoft.SPOT;
-using Microsoft.SPOT.Presentation;
-using Microsoft.SPOT.Presentation.Controls;
-using Microsoft.SPOT.Presentation.Media;
-using Core.Text.Phrases;
+using static Core.Text.Phrases;
 using Core.UI;
 using Core.Utils;
 using Core.Screens;
@@ -13,6 +10,7 @@ using UI.Menus.Lots;
 using UI.Menus.Setup;
 using Core;
 using UI.Menus.Apps;
+using Environment = Core.Environment;
 
 namespace UI.Menus
 {
@@ -34,13 +32,13 @@ namespace UI.Menus
         {
             #region load the specific language class
             // Any other language value leaves language null and the item lookups below would fail.
-            if (OldSettings.Language == Language.EN)
+            if (OldSettings.Language == Language.ENGLISH)
                 this.language = new Core.Text.Menus.English();
-            else if (OldSettings.Language == Language.PR)
+            else if (OldSettings.Language == Language.PORTUGUESE)
                 this.language = new Core.Text.Menus.Portuguese();
-            else if (OldSettings.Language == Language.CH)
+            else if (OldSettings.Language == Language.CHINESE)
                 this.language = new Core.Text.Menus.Chinese();
-            else if (OldSettings.Language == Language.SP)
+            else if (OldSettings.Language == Language.SPANISH)
                 this.language = new Core.Text.Menus.Spanish();
             #endregion
 

@@ -2,13 +2,7 @@ using System;
 using System.IO;
 using Microsoft.SPOT;
 using Microsoft.SPOT.IO;
-using Microsoft.SPOT.Presentation;
-using Microsoft.SPOT.Presentation.Controls;
-using Microsoft.SPOT.Presentation.Media;
-using Microsoft.SPOT.Presentation.Shapes;
-using Microsoft.SPOT.Touch;
 using Core.UI;
-using Core.Text.Phrases;
 using Core.Utils;
 using Core.Hardware;
 using Core.Screens;
@@ -16,6 +10,7 @@ using Core;
 using UI.Menus.Setup;
 using UI.Menus.Lots;
 using UI.Menus;
+using Environment = Core.Environment;
 
 namespace UI.Menus.Apps
 {
@@ -68,7 +63,7 @@ namespace UI.Menus.Apps
             Environment.CurrentApp = null;
 
             byte[] buffer = File.ReadAllBytes(@"\SD\" + Environment.CurrentAppFilename + ".app");
-            MemoryUtils.LoadAssembly2(buffer);
+            MemoryUtils.LoadAssembly(ref buffer);
             // Dropping the reference lets the raw file bytes be collected before the app
             // initialises.
             buffer = null;

@@ -1,13 +1,11 @@
 using System;
 using Microsoft.SPOT;
-using Microsoft.SPOT.Presentation;
-using Microsoft.SPOT.Presentation.Controls;
-using Microsoft.SPOT.Presentation.Media;
 using System.IO;
 using Core.UI;
 using Core.Utils;
 using Core.Hardware;
 using Core;
+using Environment = Core.Environment;
 
 namespace UI.Menus.Lots
 {

@@ -32,10 +32,10 @@ namespace UI.Menus.Setup
             // Level 2 puts the cursor on item 3, medium.
             CurrentSelectedItem = this.oldIntensity + 1;
             AbstractBaseClass language = null;
-            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English) { language = new Core.Text.Menus.Setup.BacklightIntensity.English(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese) { language = new Core.Text.Menus.Setup.BacklightIntensity.Portuguese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese) { language = new Core.Text.Menus.Setup.BacklightIntensity.Chinese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish) { language = new Core.Text.Menus.Setup.BacklightIntensity.Spanish(); }
+            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH) { language = new Core.Text.Menus.Setup.BacklightIntensity.English(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE) { language = new Core.Text.Menus.Setup.BacklightIntensity.Portuguese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE) { language = new Core.Text.Menus.Setup.BacklightIntensity.Chinese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH) { language = new Core.Text.Menus.Setup.BacklightIntensity.Spanish(); }
 
             this.mMenuItems = new string[]
             {
@@ -80,7 +80,7 @@ namespace UI.Menus.Setup
 
                 // Saves the level last applied while scrolling, which matches the highlighted
                 // item.
-                Core.Utils.Settings.Write("Device.Backlight.Intensity", Core.Hardware.Backlight.Intensity);
+                Core.Utils.Settings.Write("Device.Backlight.Intensity", (byte)Core.Hardware.Backlight.Intensity);
                 Core.Utils.Settings.Save();
 
                 Core.Hardware.Backlight.On();
@@ -94,13 +94,13 @@ namespace UI.Menus.Setup
                 MenuController.ScrollUp();
                 // Previews the level at once, so scrolling changes the screen brightness before
                 // Right confirms it.
-                Core.Hardware.Backlight.Intensity = (byte)(MenuController.CurrentMenuItem - 1);
+                Core.Hardware.Backlight.Intensity = (Core.Hardware.Backlight.IntensityLevel)(MenuController.CurrentMenuItem - 1);
                 Core.Hardware.Backlight.On();
             }
             else if (aKeyCode == KeyPad.KeyCode.Down)
             {
                 MenuController.ScrollDown();
-                Core.Hardware.Backlight.Intensity = (byte)(MenuController.CurrentMenuItem - 1);
+                Core.Hardware.Backlight.Intensity = (Core.Hardware.Backlight.IntensityLevel)(MenuController.CurrentMenuItem - 1);
                 Core.Hardware.Backlight.On();
             }
         }

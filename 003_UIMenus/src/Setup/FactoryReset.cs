@@ -7,7 +7,6 @@ using Core.Hardware;
 using Core.Screens;
 using Core.Text.Menus.Setup;
 using Core.Text.Menus.Setup.Advanced;
-using Core.Text.Phrases;
 using Core.UI;
 using Core.Utils;
 
@@ -160,10 +159,10 @@ namespace UI.Menus.Setup
                 }
 
                 Core.Text.Menus.Setup.Advanced.FactoryReset.AbstractBaseClass language = null;
-                if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English) { language = new Core.Text.Menus.Setup.Advanced.FactoryReset.English(); }
-                else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese) { language = new Core.Text.Menus.Setup.Advanced.FactoryReset.Portuguese(); }
-                else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese) { language = new Core.Text.Menus.Setup.Advanced.FactoryReset.Chinese(); }
-                else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish) { language = new Core.Text.Menus.Setup.Advanced.FactoryReset.Spanish(); }
+                if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH) { language = new Core.Text.Menus.Setup.Advanced.FactoryReset.English(); }
+                else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE) { language = new Core.Text.Menus.Setup.Advanced.FactoryReset.Portuguese(); }
+                else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE) { language = new Core.Text.Menus.Setup.Advanced.FactoryReset.Chinese(); }
+                else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH) { language = new Core.Text.Menus.Setup.Advanced.FactoryReset.Spanish(); }
 
                 if (useSD)
                 {

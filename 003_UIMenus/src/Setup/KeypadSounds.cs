@@ -20,19 +20,19 @@ namespace UI.Menus.Setup
 		{
 			KeypadSounds.CurrentSelectedItem = 1 + Core.Environment.KeyPad.Sounds;
 			Core.Text.Menus.Setup.KeypadSounds.AbstractBaseClass abstractBaseClass = null;
-			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English)
+			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH)
 			{
 				abstractBaseClass = new Core.Text.Menus.Setup.KeypadSounds.English();
 			}
-			else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese)
+			else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE)
 			{
 				abstractBaseClass = new Core.Text.Menus.Setup.KeypadSounds.Portuguese();
 			}
-			else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese)
+			else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE)
 			{
 				abstractBaseClass = new Core.Text.Menus.Setup.KeypadSounds.Chinese();
 			}
-			else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish)
+			else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH)
 			{
 				abstractBaseClass = new Core.Text.Menus.Setup.KeypadSounds.Spanish();
 			}

@@ -43,19 +43,19 @@ namespace UI.Menus.Setup
 			// This is the absolute index from the page and the row. For example, page 1, row 3
 			// gives 1*8+3 = 11.
 			ExtendedMenuBaseClass.CurrentSelectedItem = ExtendedMenuBaseClass.CurrentPage * 8 + Menu.DefaultVisibleItem;
-			if (Core.Utils.OldSettings.Language == Phrases.Language.English)
+			if (Core.Utils.OldSettings.Language == Phrases.Language.ENGLISH)
 			{
 				this.language = new Core.Text.Menus.Setup.English();
 			}
-			else if (Core.Utils.OldSettings.Language == Phrases.Language.Portuguese)
+			else if (Core.Utils.OldSettings.Language == Phrases.Language.PORTUGUESE)
 			{
 				this.language = new Core.Text.Menus.Setup.Portuguese();
 			}
-			else if (Core.Utils.OldSettings.Language == Phrases.Language.Chinese)
+			else if (Core.Utils.OldSettings.Language == Phrases.Language.CHINESE)
 			{
 				this.language = new Core.Text.Menus.Setup.Chinese();
 			}
-			else if (Core.Utils.OldSettings.Language == Phrases.Language.Spanish)
+			else if (Core.Utils.OldSettings.Language == Phrases.Language.SPANISH)
 			{
 				this.language = new Core.Text.Menus.Setup.Spanish();
 			}
@@ -138,12 +138,12 @@ namespace UI.Menus.Setup
 					return;
 				}
 				TextPromptValue passcodeValue = new TextPromptValue(new TextPromptValue.ValueChanged(Menu.UpdateSetupPassword));
-				passcodeValue.Type = TextPromptValueType.Numeric;
+				passcodeValue.Type = TextPromptValueType.String;
 				// This is a numeric entry starting from "0000". UpdateSetupPassword decides
 				// whether to continue to the Advanced menu or return here.
 				GenericTextInput passcodeInput = new GenericTextInput(FontUtils.FontSize.Large, "0123456789".ToCharArray(), this.language.PASSCODE, "0000".ToCharArray(), passcodeValue, new UI.Menus.Setup.Advanced.Menu(), new Menu(), true);
 				MenuController.Setup(passcodeInput);
-				((GenericDataInput)passcodeInput).Draw(GenericDataInput.TextPromptDataType.Text);
+				((GenericDataInput)passcodeInput).Draw(GenericDataInput.TextPromptDataType.AlphaNumeric);
 				return;
 			}
 			if (aCurrentMenuItemText.Equals(this.language.DATE_AND_TIME))
@@ -156,19 +156,19 @@ namespace UI.Menus.Setup
 				MenuController.Setup(new SetDate());
 				Drawing.ClearScreenBuffer(false);
 				Core.Text.Menus.Setup.SetDateTime.AbstractBaseClass text = null;
-				if (Core.Utils.OldSettings.Language == Phrases.Language.English)
+				if (Core.Utils.OldSettings.Language == Phrases.Language.ENGLISH)
 				{
 					text = new Core.Text.Menus.Setup.SetDateTime.English();
 				}
-				else if (Core.Utils.OldSettings.Language == Phrases.Language.Portuguese)
+				else if (Core.Utils.OldSettings.Language == Phrases.Language.PORTUGUESE)
 				{
 					text = new Core.Text.Menus.Setup.SetDateTime.Portuguese();
 				}
-				else if (Core.Utils.OldSettings.Language == Phrases.Language.Chinese)
+				else if (Core.Utils.OldSettings.Language == Phrases.Language.CHINESE)
 				{
 					text = new Core.Text.Menus.Setup.SetDateTime.Chinese();
 				}
-				else if (Core.Utils.OldSettings.Language == Phrases.Language.Spanish)
+				else if (Core.Utils.OldSettings.Language == Phrases.Language.SPANISH)
 				{
 					text = new Core.Text.Menus.Setup.SetDateTime.Spanish();
 				}

@@ -24,12 +24,12 @@ namespace UI.Menus.Setup
         {
             // Shows the current mode when opened, for example mode 1 puts the cursor on item 2,
             // beeper.
-            CurrentSelectedItem = Core.Hardware.Device.NotificationSounds + 1;
+            CurrentSelectedItem = Core.Hardware.Device.NotificationSoundsEnabled ? 2 : 1;
             Core.Text.Menus.Setup.NotificationSounds.AbstractBaseClass language = null;
-            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English) { language = new Core.Text.Menus.Setup.NotificationSounds.English(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese) { language = new Core.Text.Menus.Setup.NotificationSounds.Portuguese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese) { language = new Core.Text.Menus.Setup.NotificationSounds.Chinese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish) { language = new Core.Text.Menus.Setup.NotificationSounds.Spanish(); }
+            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH) { language = new Core.Text.Menus.Setup.NotificationSounds.English(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE) { language = new Core.Text.Menus.Setup.NotificationSounds.Portuguese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE) { language = new Core.Text.Menus.Setup.NotificationSounds.Chinese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH) { language = new Core.Text.Menus.Setup.NotificationSounds.Spanish(); }
 
             this.mMenuItems = new string[]
             {
@@ -70,9 +70,9 @@ namespace UI.Menus.Setup
 
                 // The runtime value is set first, and the stored setting is then written from it,
                 // so the two agree.
-                Core.Hardware.Device.NotificationSounds = (byte)(MenuController.CurrentMenuItem - 1);
+                Core.Hardware.Device.NotificationSoundsEnabled = MenuController.CurrentMenuItem > 1;
 
-                Core.Utils.Settings.Write("Device.Notifications.Sounds", Core.Hardware.Device.NotificationSounds);
+                Core.Utils.Settings.Write("Device.Notifications.SoundsEnabled", Core.Hardware.Device.NotificationSoundsEnabled);
                 Core.Utils.Settings.Save();
 
                 CurrentSelectedItem = MenuController.CurrentMenuItem;

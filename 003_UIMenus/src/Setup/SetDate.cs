@@ -40,22 +40,22 @@ namespace UI.Menus.Setup
 
 		public SetDate()
 		{
-			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English)
+			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH)
 			{
 				this.language = new English();
 				return;
 			}
-			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese)
+			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE)
 			{
 				this.language = new Portuguese();
 				return;
 			}
-			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese)
+			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE)
 			{
 				this.language = new Chinese();
 				return;
 			}
-			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish)
+			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH)
 			{
 				this.language = new Spanish();
 			}
@@ -75,7 +75,7 @@ namespace UI.Menus.Setup
 		{
 			if (aKeyCode == KeyPad.KeyCode.Left)
 			{
-				Beeper.PlayKeypadSound();
+				KeyPad.PlaySound();
 				// After an invalid-date error, Left returns to editing with the cursor on the last
 				// digit instead of leaving.
 				if (SetDate.ErrorShown)
@@ -115,7 +115,7 @@ namespace UI.Menus.Setup
 					return;
 				}
 				SetDate.CursorX = SetDate.CursorX + 1;
-				Beeper.PlayKeypadSound();
+				KeyPad.PlaySound();
 				// Moving right past the last digit commits. Fields are taken from fixed offsets:
 				// month 0, day 2, year 4–7, hour 8, minute 10.
 				if (SetDate.CursorX == (int)SetDate.Value.Length)
@@ -201,7 +201,7 @@ namespace UI.Menus.Setup
 						SetDate.CursorY = (int)SetDate.Characterset.Length - 1;
 					}
 					SetDate.Value[SetDate.CursorX] = SetDate.Characterset[SetDate.CursorY];
-					Beeper.PlayKeypadSound();
+					KeyPad.PlaySound();
 					DatePrompt.Draw();
 					return;
 				}
@@ -218,7 +218,7 @@ namespace UI.Menus.Setup
 						SetDate.CursorY = 0;
 					}
 					SetDate.Value[SetDate.CursorX] = SetDate.Characterset[SetDate.CursorY];
-					Beeper.PlayKeypadSound();
+					KeyPad.PlaySound();
 					DatePrompt.Draw();
 				}
 			}

@@ -106,15 +106,15 @@ namespace UI
 
             // Only 1 to 5 places select a type; any other count leaves the prompt's default type.
             if (aDecimalPlaces == 1)
-                tpv.Type = TextPromptValueType.Decimal;
+                tpv.Type = TextPromptValueType.Decimal_1;
             else if (aDecimalPlaces == 2)
-                tpv.Type = TextPromptValueType.Decimal2;
+                tpv.Type = TextPromptValueType.Decimal_2;
             else if (aDecimalPlaces == 3)
-                tpv.Type = TextPromptValueType.Decimal3;
+                tpv.Type = TextPromptValueType.Decimal_3;
             else if (aDecimalPlaces == 4)
-                tpv.Type = TextPromptValueType.Decimal4;
+                tpv.Type = TextPromptValueType.Decimal_4;
             else if (aDecimalPlaces == 5)
-                tpv.Type = TextPromptValueType.Decimal5;
+                tpv.Type = TextPromptValueType.Decimal_5;
 
             string alphabet = "0123456789.";
             // The minus key is offered only when negative values are allowed.
@@ -126,7 +126,7 @@ namespace UI
 
             MenuController.Setup(tpd);
 
-            tpd.Draw(GenericDataInput.TextPromptDataType.Chars);
+            tpd.Draw(GenericDataInput.TextPromptDataType.AlphaNumeric);
 
             while (!tpd.Canceled) //while we're still doing stuff, just sleep
             {
@@ -196,7 +196,7 @@ namespace UI
 
             MenuController.Setup(tpd);
 
-            tpd.Draw(GenericDataInput.TextPromptDataType.Chars);
+            tpd.Draw(GenericDataInput.TextPromptDataType.AlphaNumeric);
 
             while (!tpd.Canceled) //while we're still doing stuff, just sleep
             {
@@ -260,13 +260,13 @@ namespace UI
             Core.Screens.TextPromptValue.ValueChanged onValueChanged = TextInputDialogValueChanged;
 
             var tpv = new TextPromptValue(onValueChanged);
-            tpv.Type = TextPromptValueType.Text;
+            tpv.Type = TextPromptValueType.String;
 
             var tpd = new GenericTextInput(aAlphabet.ToCharArray(), aPrompt, aCurrentValue.ToCharArray(), tpv, null, null);
 
             MenuController.Setup(tpd);
 
-            tpd.Draw(GenericDataInput.TextPromptDataType.Chars);
+            tpd.Draw(GenericDataInput.TextPromptDataType.AlphaNumeric);
 
             while (!tpd.Canceled) //while we're still doing stuff, just sleep
             {
@@ -302,7 +302,7 @@ namespace UI
 
         public static void DrawSpectra(int aXScalar, int aXOffset, int aDataFirstPixel, int aDataLastPixel, float[] aData, float aDataMinValue, float aDataMaxValue, int aGraphHeight, int aGraphY)
         {
-            DrawSpectra(aXScalar, aXOffset, aDataFirstPixel, aDataLastPixel, aData, aDataMinValue, aDataMaxValue, aGraphHeight, aGraphY, Drawing.PixelColor.border);
+            DrawSpectra(aXScalar, aXOffset, aDataFirstPixel, aDataLastPixel, aData, aDataMinValue, aDataMaxValue, aGraphHeight, aGraphY, Drawing.PixelColor.Black);
         }
 
         public static void DrawSpectra(int aXScalar, int aXOffset, int aDataFirstPixel, int aDataLastPixel, float[] aData, float aDataMinValue, float aDataMaxValue, int aGraphHeight, int aGraphY, Drawing.PixelColor aColor)
@@ -348,7 +348,7 @@ namespace UI
             int i = 0;
             // Shortens the status one character at a time with an ellipsis until it fits 380
             // pixels.
-            while (FontUtils.MeasureString(FontUtils.FontSize.small, s) > STRING_DISPLAY_LIMIT)
+            while (FontUtils.MeasureString(FontUtils.FontSize.Small, s) > STRING_DISPLAY_LIMIT)
             {
                 s = aStatus.Substring(0, aStatus.Length - i) + "...";
                 i++;
@@ -357,7 +357,7 @@ namespace UI
             SmallFont.DrawString(ref Core.Hardware.Display.Buffer, s, 5, 190);
             s = aTinyStatus;
             i = 0;
-            while (FontUtils.MeasureString(FontUtils.FontSize.tiny, s) > STRING_DISPLAY_LIMIT)
+            while (FontUtils.MeasureString(FontUtils.FontSize.Tiny, s) > STRING_DISPLAY_LIMIT)
             {
                 s = aTinyStatus.Substring(0, aTinyStatus.Length - i) + "...";
                 i++;
@@ -365,7 +365,7 @@ namespace UI
             TinyFont.DrawString(ref Core.Hardware.Display.Buffer, s, 5, 222);
             // Bar width scales progress 0 to 1 onto 396 pixels, clamped to at least 1; e.g. 0.25
             // gives 99.
-            Drawing.DrawRectangle(0, GRAPH_Y, (int)Math.Max(1, Math.Min(396, 396 * aProgress)), GRAPH_HEIGHT, true, Drawing.PixelColor.border);
+            Drawing.DrawRectangle(0, GRAPH_Y, (int)Math.Max(1, Math.Min(396, 396 * aProgress)), GRAPH_HEIGHT, true, Drawing.PixelColor.Black);
             Core.Hardware.Display.Update(Core.Hardware.Display.Buffer);
         }
 

@@ -21,7 +21,7 @@ namespace Core.Text.Menus.Setup
             USBMODE = "USB Mode";
             LANGUAGE = "Language";
             FACTORY_SETUP = "Factory Setup";
-            PASSCODE = "Passcode";
+            PASSCODE = "Código";
             WIRELESSNETWORK = "Wireless Network";
             LOT_AND_SAMPLE_NO = "Lot & Sample #";
             RECORD_PREFIX = "Record Prefix";

@@ -1,13 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
-using ox.Utils;
 using System.IO.Ports;
 
 using Microsoft.SPOT.Hardware;
 using Microsoft.SPOT;
 using System.Text;
-using Core.Languages;
 
 namespace Core.Hardware
 {
@@ -18,6 +16,10 @@ namespace Core.Hardware
 	public class GPS
 	{
 		public static bool SyncSystemClock = false;
+		/// <summary>
+		/// Cleared by the settings so that the next fix sets the clock again.
+		/// </summary>
+		public static bool UpdatedTimeRecently = false;
 		/// <summary>
 		/// This value, in hours, is added to the satellite time before the clock is set.
 		/// </summary>

@@ -2,14 +2,8 @@ using System;
 using System.Threading;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using Core.Languages;
 using Microsoft.SPOT.Hardware;
 using Microsoft.SPOT;
-using ox.Utils;
-using Core.Utility;
-using SD;
-using Core.BatteryClass;
-using Core.TimeClass;
 
 namespace Core.Hardware
 {
@@ -67,6 +61,15 @@ namespace Core.Hardware
 		InputPort keyOn;
 		
 		public SoundVolume SoundVolumeLevel = SoundVolume.Low;
+
+		/// <summary>
+		/// SoundVolumeLevel as its number, 0 (off) to 3 (high).
+		/// </summary>
+		public byte Sounds
+		{
+			get { return (byte)SoundVolumeLevel; }
+			set { SoundVolumeLevel = (SoundVolume)value; }
+		}
 
 		InterruptPort keyPressed;
 		
@@ -352,6 +355,16 @@ namespace Core.Hardware
 			// immediately.
 			keyPressed.ClearInterrupt();
 			((NativeEventDispatcher)keyPressed).EnableInterrupt();
+		}
+
+		/// <summary>
+		/// Re-arms the keys so that Power is still read while the UI blocks; OnlyAllowPower is left
+		/// as it is.
+		/// </summary>
+		public void AllowPowerReset()
+		{
+			IgnoreKeys = false;
+			ReEnableKeyInterrupt();
 		}
 
 		public void DisableKeyInterrupt()

@@ -12,6 +12,7 @@ namespace Core.Hardware
 		{
 			Unknown = -1,
 			V_MAR_2020 = 10,
+			BK_11 = 11,
 			V_SEP_2016 = 8,
 			V_MAR_2015 = 6,
 			V_JAN_2014 = 7,

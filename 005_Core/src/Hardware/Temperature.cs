@@ -12,6 +12,28 @@ namespace Core.Hardware
         public static float CalibrationCoefficient = 1;
 
         /// <summary>
+        /// Correction of sensor 0, the board sensor; 0 means not calibrated.
+        /// </summary>
+        public static float TempSensor0Correction
+        {
+            get { return CalibrationCoefficient; }
+            set { CalibrationCoefficient = value; }
+        }
+
+        public static float TempSensor1Correction = 1;
+
+        /// <summary>
+        /// Both sensors are read on the one channel; they differ only in their correction.
+        /// </summary>
+        public static double GetCalculatedTemperature(int aSensor, int aScansToAvg, bool aUseCorrection)
+        {
+            double temperature = Read(aScansToAvg, false);
+            if (aUseCorrection)
+                temperature *= aSensor == 0 ? TempSensor0Correction : TempSensor1Correction;
+            return temperature;
+        }
+
+        /// <summary>
         /// Created on the first read and reused by every read after it.
         /// </summary>
         static AnalogInput TempVoltage = null;

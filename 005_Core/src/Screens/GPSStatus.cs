@@ -28,7 +28,7 @@ namespace Core.Screens
 
 			if (OldSettings.Language == Text.Phrases.Language.ENGLISH)
 				lNewLanguage = new English();
-			else if (OldSettings.Language == Text.Phrases.Language.PORTUGESE)
+			else if (OldSettings.Language == Text.Phrases.Language.PORTUGUESE)
 				lNewLanguage = new Portuguese();
 			else if (OldSettings.Language == Text.Phrases.Language.CHINESE)
 				lNewLanguage = new Chinese();

@@ -121,7 +121,7 @@ namespace Core.Screens
                         if (hasHitEnd) Word = new string(Word).Substring(0, this.CursorX + 1).ToCharArray();
                         // ToUpper is applied so lowercase characters map to their uppercase
                         // alphabet entry.
-                        this.CursorY = Array.IndexOf(this.Alphabet, Word[this.CursorX].ToUpper());
+                        this.CursorY = Array.IndexOf(this.Alphabet, char.ToUpper(Word[this.CursorX]));
                         this.Draw();
                     }
                 }

@@ -1,12 +1,13 @@
 using System;
 using System.Threading;
 using Core.Hardware;
-using Core.Text.Phrases;
 using Core.Utils;
 using Microsoft.SPOT;
+using Debug = Microsoft.SPOT.Debug;
 
 namespace Core.Screens
 {
+	using static Core.Text.Phrases;
 	public class GenericMessage
 	{
  		/// <summary>
@@ -63,7 +64,7 @@ namespace Core.Screens
 				}
 
                 // if we got to this point, we know someone pressed a key
-                Beeper.PlayKeypadSound();
+                KeyPad.PlaySound();
 
                 // clear the key code so we don't repeatedly do this same loop
                 // while within a menu that waits for the next keypress on its own
@@ -164,7 +165,7 @@ namespace Core.Screens
 				}
 
                 // if we got to this point, we know someone pressed a key
-                Beeper.PlayKeypadSound();
+                KeyPad.PlaySound();
 
                 // clear the key code so we don't repeatedly do this same loop
                 // while within a menu that waits for the next keypress on its own

@@ -1,9 +1,9 @@
 using System;
 
 using Core.Hardware;
-using Core.Text.Phrases;
 using Core.Utils;
 using Microsoft.SPOT;
+using Debug = Microsoft.SPOT.Debug;
 
 namespace Core.Screens
 {

@@ -1,12 +1,12 @@
 using System;
 
 using Core.Hardware;
-using Core.Text.Phrases;
 using Core.Utils;
 using GHI.OSHW.Hardware.LowLevel;
 
 namespace Core.Screens
 {
+    using static Core.Text.Phrases;
     public class Splash
     {
         public void Draw(bool aDisplay, bool aDrawBattery)
@@ -63,9 +63,9 @@ namespace Core.Screens
         {
 			double gVoltage;
 			if (aUpdateBattery)
-				gVoltage = Battery.GetUpdatedLevel();
+				gVoltage = Battery.Update();
 			else
-				gVoltage = Battery.CurrentLevel;
+				gVoltage = Battery.Capacity;
 
             /* Cover up any existing drawing */
             Drawing.DrawRectangle(335, 6, 22, 12, false, Drawing.PixelColor.White);

@@ -1,7 +1,6 @@
 using System;
 
 using Core.Hardware;
-using Core.Text.Phrases;
 using Core.Utils;
 
 namespace Core.Screens

@@ -11,7 +11,7 @@ namespace Core.Screens
 		/// </summary>
 		public static void DrawBatteryLevel()
 		{
-			double gVoltage = Battery.CurrentLevel;
+			double gVoltage = Battery.Capacity;
 
 			Drawing.DrawRectangle(328, 13, 22, 12, false, Drawing.PixelColor.White);
 			Drawing.DrawRectangle(330, 15, 18, 8, true, Drawing.PixelColor.Black);

@@ -1,14 +1,9 @@
 using System;
 using Microsoft.SPOT;
 using Microsoft.SPOT.Hardware;
-using Core.Base;
 using Core.Hardware;
-using Core.Settings.Model.Channels;
-using Core.Settings.Units;
-using Core.Status;
 using Core.UI;
 using Core.Utils;
-using Core.Volatile;
 
 namespace Core.Screens
 {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
-using Core.Events;
 using Core.Hardware;
 using Core.Screens;
 using System.Text;

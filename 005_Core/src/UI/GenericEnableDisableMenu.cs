@@ -1,5 +1,4 @@
 using System;
-using Core.Events;
 using Core.Hardware;
 using Core.Screens;
 using Core.Utils;

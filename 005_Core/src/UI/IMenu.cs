@@ -1,12 +1,7 @@
 using System;
 using Microsoft.SPOT;
 using Microsoft.SPOT.Hardware;
-using Core.Base;
 using Core.Hardware;
-using Core.Settings;
-using Core.Settings.Units;
-using Core.Status;
-using Core.Volatile;
 
 namespace Core.UI
 {

@@ -115,7 +115,7 @@ namespace Core.UI
             int currentVisibleItem = CurrentMenuItem - firstVisibleRow;
             if (CurrentMenuItem == 1)
             {
-                Beeper.PlayKeypadSound();
+                KeyPad.PlaySound();
                 return;
             }
             if (Render) InvertScreenRow(currentVisibleItem);

@@ -1,10 +1,7 @@
 using System;
 using Microsoft.SPOT;
 using Microsoft.SPOT.Hardware;
-using Core.Collections;
 using Core.Hardware;
-using Core.Controls;
-using Core.Settings;
 using GHI.OSHW.Hardware.LowLevel;
 
 namespace Core.Utils

@@ -47,6 +47,11 @@ namespace Core.Utils
             DrawString(aValue, aX, aY, aInvert);
         }
 
+        public static void DrawString(ref byte[] aBytes, string aValue, int aX, int aY)
+        {
+            DrawString(ref aBytes, aValue, aX, aY, false);
+        }
+
         public static void DrawString(
             ref byte[] aBytes, string aValue, int aX, int aY, bool aInvert)
         {

@@ -5,6 +5,7 @@ namespace Core.Utils
     using Core.Hardware;
 
     using Microsoft.SPOT;
+    using Environment = Core.Environment;
     using Microsoft.SPOT.Hardware;
 
     /// <remarks/>

@@ -4,6 +4,7 @@ namespace Core.Utils
     using System.Reflection;
 
     using Microsoft.SPOT;
+    using Environment = Core.Environment;
 
     using Common;
 

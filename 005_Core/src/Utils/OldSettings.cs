@@ -3,10 +3,8 @@ using System.IO;
 using Microsoft.SPOT;
 
 using Core.Hardware;
-using Core.Diagnostics;
-using Core.Utils.Xml;
 using Core.Text;
-using Core.Text.Phrases;
+using static Core.Text.Phrases;
 using System.Text;
 
 namespace Core.Utils
@@ -23,7 +21,7 @@ namespace Core.Utils
         static string[] Models = new string[0];
 
         static byte FileFormatVersion = 0;
-        public static Language Language = Language.EN;
+        public static Language Language = Language.ENGLISH;
         static double LampAutomaticGain = 0.5;
         static ushort IntegrationTime = 100;
             

@@ -29,6 +29,10 @@ namespace Core.Utils {
             SmallFont.DrawString(aValue, aX, aY, aInvert);
         }
 
+        public static void DrawString(ref byte[] aBytes, string aValue, int aX, int aY) {
+            DrawString(ref aBytes, aValue, aX, aY, false);
+        }
+
         public static void DrawString(ref byte[] aBytes, string aValue, int aX, int aY, bool aInvert) {
             aValue = StringUtils.Replace(aValue, "°", "º");
             FontUtils.DrawFromFlash(FontUtils.FontSize.Small, ref aBytes, aValue, aX, aY, aInvert);

@@ -48,6 +48,11 @@ namespace Core.Utils
             DrawString(aValue, aX, aY, aInvert);
         }
 
+        public static void DrawString(ref byte[] aBytes, string aValue, int aX, int aY)
+        {
+            DrawString(ref aBytes, aValue, aX, aY, false);
+        }
+
         /// <summary>
         /// Draws a string straight to aBytes
         /// </summary>

@@ -1,12 +1,12 @@
 using Core.Hardware;
 using Core.Text;
-using Core.Text.Menus.Setup.SetDateTime;
 using Core.Utils;
 using System;
 using UI.Menus.Setup;
 
 namespace Core.Screens
 {
+	using Core.Text.Menus.Setup.SetDateTime;
 	/// <summary>
 	/// Draws the date editor. Each digit cell is 13 px wide, and extra gaps sit after the
 	/// separators in "MM/dd/yyyy HH:mm".
@@ -70,23 +70,23 @@ namespace Core.Screens
 		public static void DrawText(string aPrompt)
 		{
 			AbstractBaseClass english = null;
-			if (Utils.OldSettings.Language == Phrases.Language.English)
+			if (Utils.OldSettings.Language == Phrases.Language.ENGLISH)
 			{
 				english = new English();
 			}
-			else if (Utils.OldSettings.Language == Phrases.Language.Portuguese)
+			else if (Utils.OldSettings.Language == Phrases.Language.PORTUGUESE)
 			{
 				english = new Portuguese();
 			}
-			else if (Utils.OldSettings.Language == Phrases.Language.Chinese)
+			else if (Utils.OldSettings.Language == Phrases.Language.CHINESE)
 			{
 				english = new Chinese();
 			}
-			else if (Utils.OldSettings.Language == Phrases.Language.Spanish)
+			else if (Utils.OldSettings.Language == Phrases.Language.SPANISH)
 			{
 				english = new Spanish();
 			}
-			Drawing.ClearScreenBuffer(true, true);
+			Drawing.ClearScreenBuffer(true);
 			// Only a newline after the first character splits the prompt, and at most two lines
 			// are drawn.
 			if (aPrompt.IndexOf('\n') <= 0)

@@ -3,15 +3,13 @@ using Core.UI;
 using Core.Hardware;
 using Core.Screens;
 using Core.Utils;
-using Core.Text;
 using Microsoft.SPOT;
-using Core.Text.Menus;
 using Core.Text.Menus.Setup.Advanced;
 using System.IO;
-using Core.Text.Phrases;
 
 namespace UI.Menus.Setup.Advanced
 {
+    using static Core.Text.Phrases;
     /// <summary>
     /// Advanced setup menu. It is paged eight items per page, and its position is remembered in
     /// statics across instances.
@@ -43,19 +41,19 @@ namespace UI.Menus.Setup.Advanced
         private void SetMenuItems()
         {
             hasSetVisibleItems = false;
-            if (OldSettings.Language == Language.English)
+            if (OldSettings.Language == Language.ENGLISH)
             {
                 language = new English();
             }
-            else if (OldSettings.Language == Language.Portuguese)
+            else if (OldSettings.Language == Language.PORTUGUESE)
             {
                 language = new Portuguese();
             }
-            else if (OldSettings.Language == Language.Chinese)
+            else if (OldSettings.Language == Language.CHINESE)
             {
                 language = new Chinese();
             }
-            else if (OldSettings.Language == Language.Spanish)
+            else if (OldSettings.Language == Language.SPANISH)
             {
                 language = new Spanish();
             }
@@ -247,7 +245,7 @@ namespace UI.Menus.Setup.Advanced
             {
                 TextPromptValue.ValueChanged valueChanged = new TextPromptValue.ValueChanged(Menu.UpdateReferenceVoltage);
                 TextPromptValue aTextPromptValue = new TextPromptValue(valueChanged);
-                aTextPromptValue.Type = TextPromptValueType.Decimal;
+                aTextPromptValue.Type = TextPromptValueType.Decimal_1;
                 // The prompt is prefilled with the current voltage to three decimal places.
                 GenericTextInput gti = new GenericTextInput("0123456789.".ToCharArray(), language.ENTER_REFERENCE_VOLTAGE, Core.Utils.StringUtils.Format(Core.Hardware.Device.ReferenceVoltage, 3).ToCharArray(), aTextPromptValue, new Menu(), new Menu());
                 MenuController.Setup(gti);

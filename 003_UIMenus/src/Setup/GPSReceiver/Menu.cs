@@ -28,22 +28,22 @@ namespace UI.Menus.Setup.GPSReceiver
 
 		public Menu()
 		{
-			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English)
+			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH)
 			{
 				this.language = new Core.Text.Menus.Setup.GPSReceiver.English();
 				return;
 			}
-			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese)
+			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE)
 			{
 				this.language = new Core.Text.Menus.Setup.GPSReceiver.Portuguese();
 				return;
 			}
-			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese)
+			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE)
 			{
 				this.language = new Core.Text.Menus.Setup.GPSReceiver.Chinese();
 				return;
 			}
-			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish)
+			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH)
 			{
 				this.language = new Core.Text.Menus.Setup.GPSReceiver.Spanish();
 			}

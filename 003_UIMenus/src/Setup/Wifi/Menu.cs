@@ -7,13 +7,13 @@ using Core.Text.Menus.Setup.Wifi;
 using Microsoft.SPOT;
 using Core;
 using Core.Screens;
-using Core.Text.Phrases;
 using UI.Menus.Setup.GPSReceiver;
 using Microsoft.SPOT.Hardware;
 
 
 namespace UI.Menus.Setup.Wifi
 {
+    using static Core.Text.Phrases;
     /// <summary>
     /// Wi-Fi setup screen: toggles the module state and, when it is enabled, lists the networks it
     /// can see.
@@ -42,19 +42,19 @@ namespace UI.Menus.Setup.Wifi
         /// </summary>
         public Menu()
         {
-            if (OldSettings.Language == Language.English)
+            if (OldSettings.Language == Language.ENGLISH)
             {
                 language = new English();
             }
-            else if (OldSettings.Language == Language.Portuguese)
+            else if (OldSettings.Language == Language.PORTUGUESE)
             {
                 language = new Portuguese();
             }
-            else if (OldSettings.Language == Language.Chinese)
+            else if (OldSettings.Language == Language.CHINESE)
             {
                 language = new Chinese();
             }
-            else if (OldSettings.Language == Language.Spanish)
+            else if (OldSettings.Language == Language.SPANISH)
             {
                 language = new Spanish();
             }
@@ -114,9 +114,10 @@ namespace UI.Menus.Setup.Wifi
                     Processing.Draw();
                     // The module is powered only for the scan and is released straight after it,
                     // even when the scan returns nothing.
-                    Esp32.Init();
-                    string[] networkList = Esp32.GetNetworks();
-                    Esp32.Deinit();
+                    Esp32 esp = new Esp32();
+                    esp.Init();
+                    string[] networkList = esp.GetNetworks();
+                    esp.Deinit();
                     if (networkList.Length > 0)
                     {
                         Networks.Menu.Networks = networkList;

@@ -19,19 +19,19 @@ namespace UI.Menus.Setup.Advanced.PowerSavings
 
         public Menu()
         {
-            if (OldSettings.Language == Core.Text.Phrases.Language.English)
+            if (OldSettings.Language == Core.Text.Phrases.Language.ENGLISH)
             {
                 language = new English();
             }
-            else if (OldSettings.Language == Core.Text.Phrases.Language.Portuguese)
+            else if (OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE)
             {
                 language = new Portuguese();
             }
-            else if (OldSettings.Language == Core.Text.Phrases.Language.Chinese)
+            else if (OldSettings.Language == Core.Text.Phrases.Language.CHINESE)
             {
                 language = new Chinese();
             }
-            else if (OldSettings.Language == Core.Text.Phrases.Language.Spanish)
+            else if (OldSettings.Language == Core.Text.Phrases.Language.SPANISH)
             {
                 language = new Spanish();
             }
@@ -42,7 +42,7 @@ namespace UI.Menus.Setup.Advanced.PowerSavings
         /// </summary>
         public int DefaultItem()
         {
-            if (Core.Hardware.Device.PowerSavings)
+            if (Core.Hardware.Device.PowerSavingsEnabled)
             { 
                 return 1; 
             }
@@ -69,8 +69,8 @@ namespace UI.Menus.Setup.Advanced.PowerSavings
                 Beeper.On(50);
                 GenericMessage.DrawCentered(Core.Text.Phrases.Common.SAVING);
                 // Row 1 maps to true; any other row maps to false.
-                Core.Hardware.Device.PowerSavings = (MenuController.CurrentMenuItem == 1);
-                Core.Utils.Settings.Write("Device.PowerSavings.Enabled", Core.Hardware.Device.PowerSavings);
+                Core.Hardware.Device.PowerSavingsEnabled = (MenuController.CurrentMenuItem == 1);
+                Core.Utils.Settings.Write("Device.PowerSavingsEnabled.Enabled", Core.Hardware.Device.PowerSavingsEnabled);
                 Core.Utils.Settings.Save();
                  // Warns that a reset is needed, which suggests the change takes effect only after
                  // a restart.

@@ -4,7 +4,6 @@ using Core.Screens;
 using Core.Utils;
 using Microsoft.SPOT;
 using Core.Text.Menus.Setup.Advanced.Spectrometer;
-using Core.Text;
 
 namespace UI.Menus.Setup.Advanced.Spectrometer
 {
@@ -19,19 +18,19 @@ namespace UI.Menus.Setup.Advanced.Spectrometer
 
         public Menu()
         {
-            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English)
+            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH)
             {
                 language = new English();
             }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese)
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE)
             {
                 language = new Portuguese();
             }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese)
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE)
             {
                 language = new Chinese();
             }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish)
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH)
             {
                 language = new Spanish();
             }
@@ -81,8 +80,7 @@ namespace UI.Menus.Setup.Advanced.Spectrometer
                     // Each iteration takes a spectrum read, so the watchdog is fed to survive a
                     // long sweep.
                     Core.Hardware.Watchdog.Reset();
-                    Core.Hardware.Spectrometer.DACOffset.Scale = 1.0d;
-                    Core.Hardware.Spectrometer.DACOffset.Write(dacOffset);
+                    Core.Hardware.Spectrometer.SetDAC(dacOffset);
                     Core.Hardware.Spectrometer.Read(10.0f, 10);
                     float lastDisplayedAverageAdcCount = 0.0f; // this is loop's last measured average adc count
                     uint j = 0;
@@ -135,8 +133,7 @@ namespace UI.Menus.Setup.Advanced.Spectrometer
 
                 Core.Hardware.Spectrometer.Read(10.0f, 10);
 
-                Core.Hardware.Spectrometer.DACOffset.Scale = 1.0d;
-                Core.Hardware.Spectrometer.DACOffset.Write(reading);
+                Core.Hardware.Spectrometer.SetDAC((float)reading);
                 result = true;
             }
 
@@ -158,7 +155,7 @@ namespace UI.Menus.Setup.Advanced.Spectrometer
             {
                 TextPromptValue.ValueChanged valueChanged = new TextPromptValue.ValueChanged(Menu.UpdateSpectrometerGain);
                 TextPromptValue aTextPromptValue = new TextPromptValue(valueChanged);
-                aTextPromptValue.Type = TextPromptValueType.Decimal;
+                aTextPromptValue.Type = TextPromptValueType.Decimal_1;
                 // The prompt shows the stored offset, clamped to 0.01–0.99 with a default of 0.5,
                 // even though the callback treats the entry as a target count.
                 float gain = Core.Utils.Settings.Read("Device.Spectrometer.DACOffset",

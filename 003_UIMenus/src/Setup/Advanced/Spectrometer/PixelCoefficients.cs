@@ -36,10 +36,10 @@ namespace UI.Menus.Setup.Advanced.Spectrometer
         #region Constructor and Destructor
         public PixelCoefficients()
         {
-            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English) { language = new Core.Text.Menus.Setup.Advanced.Spectrometer.English(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese) { language = new Core.Text.Menus.Setup.Advanced.Spectrometer.Portuguese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese) { language = new Core.Text.Menus.Setup.Advanced.Spectrometer.Chinese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish) { language = new Core.Text.Menus.Setup.Advanced.Spectrometer.Spanish(); }
+            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH) { language = new Core.Text.Menus.Setup.Advanced.Spectrometer.English(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE) { language = new Core.Text.Menus.Setup.Advanced.Spectrometer.Portuguese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE) { language = new Core.Text.Menus.Setup.Advanced.Spectrometer.Chinese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH) { language = new Core.Text.Menus.Setup.Advanced.Spectrometer.Spanish(); }
         }
         #endregion
 
@@ -183,7 +183,7 @@ namespace UI.Menus.Setup.Advanced.Spectrometer
                         new PixelCoefficients(),
                         new PixelCoefficients());
                 MenuController.Setup(gdi);
-                gdi.Draw(GenericDataInput.TextPromptDataType.ASCII);
+                gdi.Draw(GenericDataInput.TextPromptDataType.AlphaNumeric);
             }
             else if (aKeyCode == KeyPad.KeyCode.Up)
             {

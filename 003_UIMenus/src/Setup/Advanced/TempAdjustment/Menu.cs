@@ -21,10 +21,10 @@ namespace UI.Menus.Setup.Advanced.TempAdjustment
         #region Constructor and Destructor
         public Menu()
         {
-            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English) { language = new Core.Text.Menus.Setup.Advanced.TemperatureSensors.English(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese) { language = new Core.Text.Menus.Setup.Advanced.TemperatureSensors.Portuguese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese) { language = new Core.Text.Menus.Setup.Advanced.TemperatureSensors.Chinese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish) { language = new Core.Text.Menus.Setup.Advanced.TemperatureSensors.Spanish(); }
+            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH) { language = new Core.Text.Menus.Setup.Advanced.TemperatureSensors.English(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE) { language = new Core.Text.Menus.Setup.Advanced.TemperatureSensors.Portuguese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE) { language = new Core.Text.Menus.Setup.Advanced.TemperatureSensors.Chinese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH) { language = new Core.Text.Menus.Setup.Advanced.TemperatureSensors.Spanish(); }
         }
         #endregion
 
@@ -35,12 +35,12 @@ namespace UI.Menus.Setup.Advanced.TempAdjustment
         }
 
         /// <summary>
-        /// The list is rebuilt on every call so it follows Battery.TemperatureAdjusted after the
+        /// The list is rebuilt on every call so it follows Battery.TemperatureSensorEnabled after the
         /// adjustment screen changes it.
         /// </summary>
         public string[] MenuItems()
         {
-            if (Core.Hardware.Battery.TemperatureAdjusted)
+            if (Core.Hardware.Battery.TemperatureSensorEnabled)
             {
                 mMenuItems = new string[2];
                 mMenuItems[0] = language.TEMPERATURE_SENSOR_ENABLED;

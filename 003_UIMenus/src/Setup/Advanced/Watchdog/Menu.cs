@@ -3,13 +3,13 @@ using System.Threading;
 using Core.Hardware;
 using Core.Screens;
 using Core.Text.Menus.Setup.GPSReceiver;
-using Core.Text.Phrases;
 using Core.UI;
 using Core.Utils;
 using Microsoft.SPOT.Hardware;
 
 namespace UI.Menus.Setup.Advanced.Watchdog
 {
+    using static Core.Text.Phrases;
     /// <summary>
     /// Watchdog on/off screen; item 1 writes true and item 2 false, and any choice reboots the
     /// device.
@@ -25,10 +25,10 @@ namespace UI.Menus.Setup.Advanced.Watchdog
         #region Constructor and Destructor
         public Menu()
         {
-            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English) { language = new Core.Text.Menus.Setup.Advanced.Watchdog.English(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese) { language = new Core.Text.Menus.Setup.Advanced.Watchdog.Portuguese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese) { language = new Core.Text.Menus.Setup.Advanced.Watchdog.Chinese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish) { language = new Core.Text.Menus.Setup.Advanced.Watchdog.Spanish(); }
+            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH) { language = new Core.Text.Menus.Setup.Advanced.Watchdog.English(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE) { language = new Core.Text.Menus.Setup.Advanced.Watchdog.Portuguese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE) { language = new Core.Text.Menus.Setup.Advanced.Watchdog.Chinese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH) { language = new Core.Text.Menus.Setup.Advanced.Watchdog.Spanish(); }
         }
         #endregion
 
@@ -76,7 +76,7 @@ namespace UI.Menus.Setup.Advanced.Watchdog
                                              true);
                 
                 //IMPORTANT: Not using SDCard.EmergencyShutdown here..
-                FileUtils.FlushDrive();
+                SDCard.Flush();
                 // Pending file data is flushed first so the saved setting survives the reboot.
                 PowerState.RebootDevice(true);
 

@@ -3,12 +3,12 @@ using Core;
 using Core.Hardware;
 using Core.Screens;
 using Core.Text.Menus.Setup.GPSReceiver;
-using Core.Text.Phrases;
 using Core.UI;
 using Core.Utils;
 
 namespace UI.Menus.Setup.GPSReceiver.Enabled
 {
+    using static Core.Text.Phrases;
     /// <summary>
     /// GPS receiver on/off screen; item 1 enables it and item 2 disables it.
     /// </summary>
@@ -23,10 +23,10 @@ namespace UI.Menus.Setup.GPSReceiver.Enabled
         #region Constructor and Destructor
         public Menu()
         {
-            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.English) { language = new Core.Text.Menus.Setup.GPSReceiver.English(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Portuguese) { language = new Core.Text.Menus.Setup.GPSReceiver.Portuguese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Chinese) { language = new Core.Text.Menus.Setup.GPSReceiver.Chinese(); }
-            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.Spanish) { language = new Core.Text.Menus.Setup.GPSReceiver.Spanish(); }
+            if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH) { language = new Core.Text.Menus.Setup.GPSReceiver.English(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE) { language = new Core.Text.Menus.Setup.GPSReceiver.Portuguese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE) { language = new Core.Text.Menus.Setup.GPSReceiver.Chinese(); }
+            else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH) { language = new Core.Text.Menus.Setup.GPSReceiver.Spanish(); }
 
             this.mMenuItems = new string[] { language.ENABLED, language.DISABLED };
         }
@@ -89,7 +89,7 @@ namespace UI.Menus.Setup.GPSReceiver.Enabled
                         Core.Hardware.GPS.TurnOff();
                         // Esp32 is also deinitialised on board version 5 or later, or on devices
                         // that are not F750.
-                        if (Core.Environment.BoardVersion >= 5 || !Core.Environment.IsF750) Core.Hardware.Esp32.Deinit();
+                        if (Core.Environment.BoardVersion >= 5 || !Core.Environment.IsF750) new Core.Hardware.Esp32().Deinit();
                     }
                 }
 

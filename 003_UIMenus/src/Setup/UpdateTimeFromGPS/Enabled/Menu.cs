@@ -1,12 +1,8 @@
 using System;
 using Microsoft.SPOT;
-using Microsoft.SPOT.Presentation;
-using Microsoft.SPOT.Presentation.Controls;
-using Microsoft.SPOT.Presentation.Media;
 using UI.Menus.Setup;
 using Core.Utils;
 using Core.UI;
-using Core.Text.Phrases;
 using Core.Screens;
 using Core.Hardware;
 
@@ -14,6 +10,7 @@ using Core;
 
 namespace UI.Menus.Setup.UpdateTimeFromGPS.Enabled
 {
+    using static Core.Text.Phrases;
     /// <summary>
     /// Turns automatic clock updates from GPS on or off and, when enabling, asks for the time-zone
     /// offset.
@@ -29,13 +26,13 @@ namespace UI.Menus.Setup.UpdateTimeFromGPS.Enabled
         public Menu()
         {
             #region load the specific language class
-            if (OldSettings.Language == Language.EN)
+            if (OldSettings.Language == Language.ENGLISH)
                 this.language = new Core.Text.Menus.Setup.GPSReceiver.English();
-            else if (OldSettings.Language == Language.PR)
+            else if (OldSettings.Language == Language.PORTUGUESE)
                 this.language = new Core.Text.Menus.Setup.GPSReceiver.Portuguese();
-            else if (OldSettings.Language == Language.CH)
+            else if (OldSettings.Language == Language.CHINESE)
                 this.language = new Core.Text.Menus.Setup.GPSReceiver.Chinese();
-            else if (OldSettings.Language == Language.SP)
+            else if (OldSettings.Language == Language.SPANISH)
                 this.language = new Core.Text.Menus.Setup.GPSReceiver.Spanish();
             #endregion
             this.mMenuItems = new string[2] { this.language.ENABLED, this.language.DISABLED };
@@ -46,7 +43,7 @@ namespace UI.Menus.Setup.UpdateTimeFromGPS.Enabled
         public int DefaultItem()
         {
             // Preselects the item matching the current setting: 1 is enabled, 2 is disabled.
-            if (GPS.UpdateTimeEnabled)
+            if (GPS.SyncSystemClock)
                 return 1;
             else
                 return 2;
@@ -100,15 +97,15 @@ namespace UI.Menus.Setup.UpdateTimeFromGPS.Enabled
             {
                 Beeper.On(50);
 
-                bool OldStatus = GPS.UpdateTimeEnabled;
-                GPS.UpdateTimeEnabled = (MenuController.CurrentMenuItem == 1);
+                bool OldStatus = GPS.SyncSystemClock;
+                GPS.SyncSystemClock = (MenuController.CurrentMenuItem == 1);
                 // Cleared so the next GPS fix updates the clock with the new setting.
                 GPS.UpdatedTimeRecently = false;
 
-                Settings.Write("Device.GPS.UpdateTimeEnabled", GPS.UpdateTimeEnabled);
+                Settings.Write("Device.GPS.SyncSystemClock", GPS.SyncSystemClock);
                 Settings.Save();
 
-                if (GPS.UpdateTimeEnabled)
+                if (GPS.SyncSystemClock)
                 {
                     Core.Screens.TextPromptValue tv = new Core.Screens.TextPromptValue(new Core.Screens.TextPromptValue.ValueChanged(UpdateTimeZoneOffset));
                     tv.Type = TextPromptValueType.String;
@@ -117,7 +114,7 @@ namespace UI.Menus.Setup.UpdateTimeFromGPS.Enabled
                     GenericTextInput inputScreen = new GenericTextInput("0123456789-.".ToCharArray(), @"Enter Timezone Offset", ((double)Settings.Read("Device.GPS.TimeZoneOffset", GPS.TimeZoneOffset, -12, 14)).Format(1).ToCharArray(), tv, new GPSReceiver.Menu(), new Menu());
                     MenuController.Setup(inputScreen);
 
-                    inputScreen.Draw(Core.Screens.GenericDataInput.TextPromptDataType.Decimal);
+                    inputScreen.Draw(Core.Screens.GenericDataInput.TextPromptDataType.Numeric);
                 }
                 else
                 {

@@ -1,10 +1,6 @@
 using System;
 using Microsoft.SPOT;
-using Microsoft.SPOT.Presentation;
-using Microsoft.SPOT.Presentation.Controls;
-using Microsoft.SPOT.Presentation.Media;
 using UI.Menus.Setup;
-using Core.Text.Phrases;
 using Core.UI;
 using Core.Utils;
 using Core.Screens;
@@ -14,6 +10,7 @@ using Core;
 
 namespace UI.Menus.Setup.Wifi.Enabled
 {
+    using static Core.Text.Phrases;
     /// <summary>
     /// Turns the Wi-Fi module on or off and saves the choice.
     /// </summary>
@@ -28,13 +25,13 @@ namespace UI.Menus.Setup.Wifi.Enabled
         public Menu()
         {
             #region load the specific language class
-            if (OldSettings.Language == Language.EN)
+            if (OldSettings.Language == Language.ENGLISH)
                 this.language = new Core.Text.Menus.Setup.Wifi.English();
-            else if (OldSettings.Language == Language.PR)
+            else if (OldSettings.Language == Language.PORTUGUESE)
                 this.language = new Core.Text.Menus.Setup.Wifi.Portuguese();
-            else if (OldSettings.Language == Language.CH)
+            else if (OldSettings.Language == Language.CHINESE)
                 this.language = new Core.Text.Menus.Setup.Wifi.Chinese();
-            else if (OldSettings.Language == Language.SP)
+            else if (OldSettings.Language == Language.SPANISH)
                 this.language = new Core.Text.Menus.Setup.Wifi.Spanish();
             #endregion
             this.mMenuItems = new string[2] { this.language.ENABLED, this.language.DISABLED };

@@ -1,10 +1,6 @@
 using System;
 using Microsoft.SPOT;
-using Microsoft.SPOT.Presentation;
-using Microsoft.SPOT.Presentation.Controls;
-using Microsoft.SPOT.Presentation.Media;
 using UI.Menus.Setup;
-using Core.Text.Phrases;
 using Core.Utils;
 using Core.UI;
 using Core.Hardware;
@@ -12,6 +8,7 @@ using Core.Screens;
 
 namespace UI.Menus.Setup.Wifi.Networks
 {
+    using static Core.Text.Phrases;
     /// <summary>
     /// Lists scanned Wi-Fi networks; choosing one asks for its passphrase and tries to connect.
     /// </summary>
@@ -37,13 +34,13 @@ namespace UI.Menus.Setup.Wifi.Networks
             CurrentSelectedItem = -1;
 
             #region load the specific language class
-            if (OldSettings.Language == Language.EN)
+            if (OldSettings.Language == Language.ENGLISH)
                 this.language = new Core.Text.Menus.Setup.Wifi.English();
-            else if (OldSettings.Language == Language.PR)
+            else if (OldSettings.Language == Language.PORTUGUESE)
                 this.language = new Core.Text.Menus.Setup.Wifi.Portuguese();
-            else if (OldSettings.Language == Language.CH)
+            else if (OldSettings.Language == Language.CHINESE)
                 this.language = new Core.Text.Menus.Setup.Wifi.Chinese();
-            else if (OldSettings.Language == Language.SP)
+            else if (OldSettings.Language == Language.SPANISH)
                 this.language = new Core.Text.Menus.Setup.Wifi.Spanish();
             #endregion
 
@@ -67,26 +64,27 @@ namespace UI.Menus.Setup.Wifi.Networks
                 #region load the specific language class
                 Core.Text.Menus.Setup.Wifi.AbstractBaseClass language = null;
 
-                if (OldSettings.Language == Language.EN)
+                if (OldSettings.Language == Language.ENGLISH)
                     language = new Core.Text.Menus.Setup.Wifi.English();
-                else if (OldSettings.Language == Language.PR)
+                else if (OldSettings.Language == Language.PORTUGUESE)
                     language = new Core.Text.Menus.Setup.Wifi.Portuguese();
-                else if (OldSettings.Language == Language.CH)
+                else if (OldSettings.Language == Language.CHINESE)
                     language = new Core.Text.Menus.Setup.Wifi.Chinese();
-                else if (OldSettings.Language == Language.SP)
+                else if (OldSettings.Language == Language.SPANISH)
                     language = new Core.Text.Menus.Setup.Wifi.Spanish();
                 #endregion
 
                 Beeper.On(50);
 
                 GenericMessage.DrawCentered(language.INITIALIZING_WIFI);
-                Esp32.Init();
+                Esp32 esp = new Esp32();
+                esp.Init();
                 GenericMessage.DrawCentered(language.CONNECTING_TO + " " + NetworkToUse + "...");
 
-                returnValue = Esp32.Connect(NetworkToUse, strPassword);
+                returnValue = esp.Connect(NetworkToUse, strPassword);
                 // The module is connected only to test the passphrase and is always deinitialised
                 // afterwards.
-                Esp32.Deinit();
+                esp.Deinit();
 
                 if (returnValue == true)
                 {
@@ -156,7 +154,7 @@ namespace UI.Menus.Setup.Wifi.Networks
             GenericTextInput inputScreen = new GenericTextInput(charSet.ToCharArray(), language.ENTER_KEY, prevKey.ToCharArray(), tv, new Setup.Wifi.Menu(), new Menu());
             MenuController.Setup(inputScreen);
 
-            inputScreen.Draw(Core.Screens.GenericDataInput.TextPromptDataType.String);
+            inputScreen.Draw(Core.Screens.GenericDataInput.TextPromptDataType.AlphaNumeric);
         }
         #endregion
     }

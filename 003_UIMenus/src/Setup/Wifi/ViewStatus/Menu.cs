@@ -1,12 +1,10 @@
 using System;
 using System.Threading;
 using Core.Screens;
-using Core.Text.Phrases;
 using Core.Utils;
 using Core.UI;
 using Core.Hardware;
 using UI.Menus.Setup.GPSReceiver;
-using UI.Tasks;
 using Microsoft.SPOT.Hardware;
 
 namespace UI.Menus.Setup.Wifi.ViewStatus

@@ -1,12 +1,12 @@
 using System;
 using Core.Hardware;
 using Core.Screens;
-using Core.Text.Phrases;
 using Core.UI;
 using Core.Utils;
 
 namespace Menus.Setup.Advanced.TempAdjustment
 {
+    using static Core.Text.Phrases;
     /// <summary>
     /// On/off screen for temperature adjustment; item 1 means enabled and item 2 disabled.
     /// </summary>
@@ -22,7 +22,7 @@ namespace Menus.Setup.Advanced.TempAdjustment
         /// </summary>
         public int DefaultItem()
         {
-            if (Core.Hardware.Battery.TemperatureAdjusted)
+            if (Core.Hardware.Battery.TemperatureSensorEnabled)
             {
                 return 1;
             }
@@ -54,8 +54,8 @@ namespace Menus.Setup.Advanced.TempAdjustment
 
                 // The runtime flag is set before the setting is written, so the parent menu
                 // rebuilt next shows the new state.
-                Battery.TemperatureAdjusted = (MenuController.CurrentMenuItem == 1);
-                Core.Utils.Settings.Write("Device.TemperatureSensor0.Enabled", Battery.TemperatureAdjusted);
+                Battery.TemperatureSensorEnabled = (MenuController.CurrentMenuItem == 1);
+                Core.Utils.Settings.Write("Device.TemperatureSensor0.Enabled", Battery.TemperatureSensorEnabled);
                 Core.Utils.Settings.Save();
                 
                 MenuController.Setup(new UI.Menus.Setup.Advanced.TempAdjustment.Menu());

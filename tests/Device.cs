@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// One simulated device: a device folder of its own, and the firmware started by
+    /// Program.Main in an application domain of its own (fresh statics, as after power-on).
+    /// Keys go through the stand-in's keypad; power-off ends the run.
+    /// </summary>
+    public sealed class Device : IDisposable
+    {
+        public readonly string Folder;
+        AppDomain domain;
+        Harness harness;
+
+        public Device(params string[] inputs)
+        {
+            Folder = Path.Combine(Path.GetTempPath(), "f75x-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+            File.WriteAllText(Path.Combine(Folder, "inputs.txt"),
+                "battery_volts=7.9\nboard_temperature=25\nsd_card=in\ngps_fix=yes\ngps_latitude=37.7749\ngps_longitude=-122.4194\n" +
+                "wifi_networks=Orchard:secret123:-55;Packhouse:apples99:-70\nsample=0.5\n" + string.Join("\n", inputs) + "\n");
+        }
+
+        public void SetInput(string line)
+        {
+            File.AppendAllText(Path.Combine(Folder, "inputs.txt"), line + "\n");
+            Thread.Sleep(700);
+        }
+
+        /// <summary>Powers the device on and waits until the firmware reaches waitFor or powers off.</summary>
+        public void PowerOn(Func<object> waitFor = null, int seconds = 120)
+        {
+            Stop();
+            domain = AppDomain.CreateDomain("device", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            harness = (Harness)domain.CreateInstanceAndUnwrap(typeof(Harness).Assembly.FullName, typeof(Harness).FullName);
+            harness.Start(Folder);
+            Until(waitFor ?? (() => Harness.AtSplash()), seconds);
+        }
+
+        public bool PoweredOff { get { return harness.PoweredOff; } }
+
+        /// <summary>Presses each key (u d l r s p) and waits until the firmware has handled it.</summary>
+        public void Press(string keys)
+        {
+            foreach (char c in keys) harness.Press(c);
+        }
+
+        /// <summary>Evaluates f inside the device; f must capture nothing.</summary>
+        public T Get<T>(Func<object> f) { return (T)harness.Run(f); }
+
+        /// <summary>Waits until the condition, evaluated inside the device, is true or the device is off.</summary>
+        public void Until(Func<object> condition, int seconds = 60)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!harness.PoweredOff && !(bool)harness.Run(condition))
+            {
+                if (DateTime.Now > end) throw new TimeoutException("device did not get there in " + seconds + " s");
+                Thread.Sleep(100);
+            }
+        }
+
+        public void WaitPoweredOff(int seconds = 60)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!harness.PoweredOff)
+            {
+                if (DateTime.Now > end) throw new TimeoutException("device did not power off");
+                Thread.Sleep(100);
+            }
+        }
+
+        public string Card(string path) { return Path.Combine(Folder, "sd", path); }
+
+        void Stop()
+        {
+            if (domain == null) return;
+            try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { }
+            domain = null;
+        }
+
+        public void Dispose()
+        {
+            Stop();
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
+        }
+    }
+
+    /// <summary>Lives in the device's application domain.</summary>
+    public class Harness : MarshalByRefObject
+    {
+        static bool off;
+
+        public void Start(string folder)
+        {
+            StandIn.Board.Folder = folder;
+            StandIn.Board.PoweredOff = () => { off = true; Thread.Sleep(Timeout.Infinite); };
+            new Thread(() => Controller.Program.Main()) { IsBackground = true }.Start();
+        }
+
+        public bool PoweredOff { get { return off; } }
+
+        public void Press(char key) { StandIn.Keys.Press(key); }
+
+        public object Run(Func<object> f) { return f(); }
+
+        public static object AtSplash()
+        {
+            return Core.UI.MenuController.CurrentMenu is UI.Menus.Splash && !Core.Environment.handlingKeyDown;
+        }
+
+        public override object InitializeLifetimeService() { return null; }
+    }
+}
