@@ -1,6 +1,6 @@
 using System.IO;
 using System.Text;
-using F75XDeviceApp.Core.Utils;
+using Core.Utils;
 using Common;
 
 namespace F75XDeviceApp

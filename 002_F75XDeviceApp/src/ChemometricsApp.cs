@@ -80,7 +80,7 @@ namespace F75XDeviceApp
             TinyFont.DrawString(ls.RecordCount.ToString() + " Measurements in lot", 10, 85, invert);
 
             parentLot = FontUtils.AddEllipseToEndOfString(FontUtils.FontSize.Small, parentLot, 380);
-            lotName = FontUtils.AddEllipseToEndOfString(FontUtils.FontSize.Medium, lotName, 380);
+            lotName = FontUtils.AddEllipseToEndOfString(FontUtils.FontSize.Large, lotName, 380);
             
             // one or two predictions
             if (Models.Length <= 2)
@@ -257,7 +257,7 @@ namespace F75XDeviceApp
             // for 3 to 9 records, and 10 is the target ceiling.
             if (aRecordCount >= 3 && aRecordCount < 10)
             {
-                LotUtils.LotStats soFar = LotUtils.GetStats(LotUtils.GetFullLotPath(aRelativeLot));
+                LotUtils.LotStats soFar = LotUtils.GetStats(LotUtils.GetFullLotPath(aRelativeLot), 1);
                 // SD² × (n − 1) gives the sum of squared deviations so far. The projection assumes
                 // later scans add no further spread and divides that sum by a larger k − 1. For
                 // example, SD 1.2 with 4 records gives a sum of 4.32. At k = 5 that is √(4.32/4) ≈

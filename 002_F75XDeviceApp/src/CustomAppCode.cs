@@ -6,11 +6,8 @@ using Microsoft.SPOT;
 using GHI.OSHW.Hardware;
 
 using Core.Hardware;
-using F75XApp;
-using Core.Hardware.External;
 using Core.Screens;
 using Core.Utils;
-using Core.Utils.Drawing;
 using UI.Menus;
 using Common;
 using Core.UI;
@@ -673,10 +670,10 @@ namespace F75XDeviceApp
         {
             double currentLevel;
 
-            if (aUpdateBattery) currentLevel = Battery.GetUpdatedLevel();
-            else currentLevel = Battery.CurrentLevel;
+            if (aUpdateBattery) currentLevel = Battery.Update();
+            else currentLevel = Battery.Capacity;
 
-            Drawing.DrawRectangle(335, 6, 22, 12, false);
+            Drawing.DrawRectangle(335, 6, 22, 12, false, Drawing.PixelColor.White);
             Drawing.DrawRectangle(337, 8, 18, 8, true, Drawing.PixelColor.White);
 
             int maxWith = 18;
@@ -687,7 +684,7 @@ namespace F75XDeviceApp
             int currentWith = 1 + Math.Max(Math.Min((int)(minWith + (((maxWith - minWith) / 100f) * currentLevel)), 100), 1);
 
             Drawing.DrawRectangle(337, 8, currentWith, 8, true, Drawing.PixelColor.Black);
-            Drawing.DrawRectangle(357, 8, 2, 8, false);
+            Drawing.DrawRectangle(357, 8, 2, 8, false, Drawing.PixelColor.White);
 
             // This keeps the printed level at two digits.
             if (currentLevel >= 100) currentLevel = 99;
@@ -703,11 +700,6 @@ namespace F75XDeviceApp
         public override void SetPredictions(Measurement aMeasurement)
         {
             base.SetPredictions(aMeasurement);
-
-            AppMeasurement measurement = (AppMeasurement)aMeasurement;
-
-            Random random = new Random();
-            measurement.PredictionValues[0] = random.Next();
         }
 
         public override void WriteTextFileHeader(Measurement aMeasurement, TextWriter tr)

@@ -1,6 +1,6 @@
 using System;
-using F75XDeviceApp.Core;
-using F75XDeviceApp.Core.Utils;
+using Core;
+using Core.Utils;
 using F75XDeviceApp;
 using Common;
 
@@ -47,9 +47,9 @@ namespace F75XDeviceApp
 					model0.Intercept = 23f;
 					// The stats and training data file names share one prefix inside the settings
 					// folder, which ties both files to this model.
-					model0.TrainingDataStatsFile = F75XDeviceApp.Core.Environment.SettingsFolder + "ea56dbfe-4b44-4239-bf28-7861fdebafd1.TrainingSetStats.txt";
+					model0.TrainingDataStatsFile = Core.Environment.SettingsFolder + "ea56dbfe-4b44-4239-bf28-7861fdebafd1.TrainingSetStats.txt";
 					
-					model0.TrainingDataFilePath = F75XDeviceApp.Core.Environment.SettingsFolder + "ea56dbfe-4b44-4239-bf28-7861fdebafd1.F75XTrainingSetData.bin";
+					model0.TrainingDataFilePath = Core.Environment.SettingsFolder + "ea56dbfe-4b44-4239-bf28-7861fdebafd1.F75XTrainingSetData.bin";
 					
 				app.Models = new Model[]
 				{

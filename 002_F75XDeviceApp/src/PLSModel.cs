@@ -1,5 +1,5 @@
 using System;
-using F75XDeviceApp.Core.Utils;
+using Core.Utils;
 using Common;
 using System.IO;
 

@@ -109,7 +109,7 @@ namespace Core.Utils
         /// <returns>The new parent lot name</returns>
         public static string GetParentLot(string aLot)
         {
-            string[] temp = aLot.Split('\\');
+            string[] temp = aLot.Replace('/', '\\').Split('\\');
             string parent = "";
             int goUntil = 0;
             // A trailing slash leaves an empty last element, so one extra element is dropped. Both
@@ -223,7 +223,7 @@ namespace Core.Utils
 
         public static string GetRelativeLotPath(string aFullLotPath)
         {
-            string returnValue = "\\" + aFullLotPath + "\\";
+            string returnValue = ("\\" + aFullLotPath + "\\").Replace('/', '\\');
             while (returnValue.IndexOf("\\\\") > -1)
                 returnValue = StringUtils.Replace(returnValue, "\\\\", "\\");
             // Strips the root case-insensitively, so the result is upper case. For example,
@@ -240,7 +240,7 @@ namespace Core.Utils
         {
             // Adds a trailing slash and collapses duplicates so the text can be compared with
             // Root, which ends in a slash.
-            string lotPath = aFullLotPath + "\\";
+            string lotPath = (aFullLotPath + "\\").Replace('/', '\\');
             while (lotPath.IndexOf("\\\\") > -1)
                 lotPath = StringUtils.Replace(lotPath, "\\\\", "\\");
             return lotPath.ToUpper() == Root.ToUpper();

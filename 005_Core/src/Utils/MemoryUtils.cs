@@ -18,10 +18,11 @@ namespace Core.Utils
         /// <remarks/>
         public static bool LoadAssembly(ref byte[] assmbytes)
         {
-            // Only one plug-in is ever loaded per run; later calls return true without reading
-            // assmbytes.
+            // Only one plug-in is ever loaded per run; later calls make its app again without
+            // reading assmbytes.
             if (pluginAssembly != null)
             {
+                Environment.CurrentApp = (Common.App)AppDomain.CurrentDomain.CreateInstanceAndUnwrap(pluginAssembly.FullName, "F75XDeviceApp.CustomAppCode");
                 return true;
             }
             else
