@@ -77,6 +77,20 @@ namespace Tests
 
         public string Card(string path) { return Path.Combine(Folder, "sd", path); }
 
+        public string Menu { get { return Get<string>(() => Harness.Menu()); } }
+
+        /// <summary>Presses the keys, then waits until the menu named takes the keys.</summary>
+        public void Press(string keys, string menu)
+        {
+            Press(keys);
+            DateTime end = DateTime.Now.AddSeconds(60);
+            while (Menu != menu && !PoweredOff)
+            {
+                if (DateTime.Now > end) throw new TimeoutException("menu is " + Menu + ", not " + menu);
+                Thread.Sleep(50);
+            }
+        }
+
         void Stop()
         {
             if (domain == null) return;
@@ -112,6 +126,17 @@ namespace Tests
         public static object AtSplash()
         {
             return Core.UI.MenuController.CurrentMenu is UI.Menus.Splash && !Core.Environment.handlingKeyDown;
+        }
+
+        /// <summary>The type name of the menu that takes the keys, e.g. UI.Menus.MainMenu.</summary>
+        public static string Menu()
+        {
+            return Core.UI.MenuController.CurrentMenu == null ? "" : Core.UI.MenuController.CurrentMenu.GetType().FullName;
+        }
+
+        public static string[] MenuItems()
+        {
+            return Core.UI.MenuController.CurrentMenu.MenuItems();
         }
 
         public override object InitializeLifetimeService() { return null; }

@@ -116,7 +116,7 @@ namespace Core.Hardware
                 Thread.Sleep(10);
                 Display.Off();
             } catch {}
-            Device.PowerOff();
+            PowerSwitch.Off();
         }
 
         private static void ip_OnInterrupt(uint data1, uint data2, DateTime time)

@@ -54,6 +54,7 @@ namespace UI.Menus.Setup.Language
 				// The setting is saved before Phrases.Set and before the setup menu is rebuilt, so
 				// the new menu picks up the chosen language.
 				Core.Utils.OldSettings.Language = (Phrases.Language)(MenuController.CurrentMenuItem - 1);
+				Settings.Write("Device.Language", (float)Core.Utils.OldSettings.Language);
 				Settings.Save();
 				Phrases.Set(Core.Utils.OldSettings.Language);
 				MenuController.Setup(new UI.Menus.Setup.Menu());

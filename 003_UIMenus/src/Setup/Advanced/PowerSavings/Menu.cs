@@ -70,7 +70,7 @@ namespace UI.Menus.Setup.Advanced.PowerSavings
                 GenericMessage.DrawCentered(Core.Text.Phrases.Common.SAVING);
                 // Row 1 maps to true; any other row maps to false.
                 Core.Hardware.Device.PowerSavingsEnabled = (MenuController.CurrentMenuItem == 1);
-                Core.Utils.Settings.Write("Device.PowerSavingsEnabled.Enabled", Core.Hardware.Device.PowerSavingsEnabled);
+                Core.Utils.Settings.Write("Device.PowerSavings.Enabled", Core.Hardware.Device.PowerSavingsEnabled);
                 Core.Utils.Settings.Save();
                  // Warns that a reset is needed, which suggests the change takes effect only after
                  // a restart.
