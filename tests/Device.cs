@@ -79,6 +79,24 @@ namespace Tests
 
         public string Menu { get { return Get<string>(() => Harness.Menu()); } }
 
+        /// <summary>Moves to the item with this text in the current menu and presses Right.</summary>
+        public void Choose(string item)
+        {
+            for (int i = 0; i < 40; i++)
+            {
+                string[] items = Get<string[]>(() => Harness.MenuItems());
+                int current = Get<int>(() => Core.UI.MenuController.CurrentMenuItem);
+                int at = Array.IndexOf(items, item) + 1;
+                if (at == current)
+                {
+                    Press("r");
+                    return;
+                }
+                Press(at > 0 && at < current ? "u" : "d");
+            }
+            throw new InvalidOperationException(item + " is not in " + Menu);
+        }
+
         /// <summary>Presses the keys, then waits until the menu named takes the keys.</summary>
         public void Press(string keys, string menu)
         {
@@ -132,6 +150,12 @@ namespace Tests
         public static string Menu()
         {
             return Core.UI.MenuController.CurrentMenu == null ? "" : Core.UI.MenuController.CurrentMenu.GetType().FullName;
+        }
+
+        /// <summary>A static field of a firmware class, internal ones included.</summary>
+        public static object Field(string type, string field)
+        {
+            return typeof(Controller.Program).Assembly.GetType(type).GetField(field).GetValue(null);
         }
 
         public static string[] MenuItems()
