@@ -79,6 +79,7 @@ namespace StandIn
                     if (File.GetLastWriteTimeUtc(file) != inputsStamp) ReadInputs();
                 }
                 catch (IOException) { }
+                Card.AddUpperCaseNames(CardFolder, 3);
                 if (CardIn != cardIn)
                 {
                     cardIn = CardIn;

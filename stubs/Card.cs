@@ -28,6 +28,25 @@ namespace StandIn
             File.WriteAllBytes(Path.Combine(folder, "Languages.dat"), Languages(chars));
         }
 
+        /// <summary>
+        /// The card is FAT, where names ignore case; the firmware opens folders by upper-cased
+        /// paths. Each mixed-case folder near the top of the card gets an upper-case name beside it.
+        /// </summary>
+        public static void AddUpperCaseNames(string folder, int depth)
+        {
+            if (depth == 0 || !Directory.Exists(folder)) return;
+            var names = new HashSet<string>();
+            foreach (string entry in Directory.GetFileSystemEntries(folder)) names.Add(Path.GetFileName(entry));
+            foreach (var d in new DirectoryInfo(folder).GetDirectories())
+            {
+                if ((d.Attributes & FileAttributes.ReparsePoint) != 0) continue;
+                string upper = Path.Combine(folder, d.Name.ToUpperInvariant());
+                if (!names.Contains(d.Name.ToUpperInvariant()))
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("ln", "-s \"" + d.Name + "\" \"" + upper + "\"") { UseShellExecute = false }).WaitForExit();
+                AddUpperCaseNames(d.FullName, depth - 1);
+            }
+        }
+
         /// <summary>The string operands of ldstr in every method of the assembly.</summary>
         static IEnumerable<string> Literals(Assembly asm)
         {

@@ -236,6 +236,14 @@ namespace F75XDeviceApp
             AppMeasurement measurement = new AppMeasurement();
             measurement.FromBytes(File.ReadAllBytes(aMeasurementFile));
             string lot = Path.GetDirectoryName(aMeasurementFile);
+            // The browser hands on upper-cased names; the card may keep the file under another case.
+            foreach (string file in Directory.GetFiles(lot))
+            {
+                if (string.Compare(Path.GetFileName(file), Path.GetFileName(aMeasurementFile), true) == 0)
+                {
+                    aMeasurementFile = file;
+                }
+            }
 
             LotUtils.RemoveStats(lot, 0, 0);
             for (int k = 0; k < measurement.PredictionValues.Length; k++)
@@ -310,10 +318,27 @@ namespace F75XDeviceApp
             else if (choice == text.CURRENT_APP)
             {
                 ShowNotes();
-                Core.Environment.KeyPad.WaitForKeypress();
+                NextKey();
             }
 
             UI.Utils.ShowMainMenu(UI.Menus.MainMenu.CurrentSelectedItem);
+        }
+
+        /// <summary>
+        /// Waits until the key that opened the screen is let go, then for the next key.
+        /// </summary>
+        static int NextKey()
+        {
+            KeyPad keys = Core.Environment.KeyPad;
+            do
+            {
+                keys.keyCode = 0;
+                keys.SetKeyCode();
+                System.Threading.Thread.Sleep(30);
+            }
+            while (keys.keyCode != 0);
+            keys.WaitForKeypress();
+            return (int)keys.keyCode;
         }
 
         static void AddLots(ArrayList aLots, string aFolder)
@@ -341,14 +366,14 @@ namespace F75XDeviceApp
             {
                 RecordDetails.Draw(Path.GetFileName(file), measurement.AppName, measurement.Timestamp, (int)new FileInfo(file).Length,
                     measurement.Latitude, measurement.Longitude, (int)(measurement.SampleIntegrationTime * 10), (int)(measurement.ReferenceIntegrationTime * 10));
-                Core.Environment.KeyPad.WaitForKeypress();
+                NextKey();
             }
             else if (choice == text.VIEW_SPECTRA)
             {
                 Drawing.ClearScreenBuffer(false);
                 UI.Utils.DrawSpectra(1, 72, 0, measurement.LightSpecimenSpectra.Length, measurement.LightSpecimenSpectra, 200, 20);
                 Display.Update(Display.Buffer);
-                Core.Environment.KeyPad.WaitForKeypress();
+                NextKey();
             }
             else if (choice == text.DELETE_MEASUREMENT)
             {
@@ -356,8 +381,7 @@ namespace F75XDeviceApp
                     new string[] { text.CONFIRM_DELETE_LINE_2, "", text.PRESS_LEFT_TO_ABORT }, false);
                 SmallFont.DrawString(ref Display.Buffer, text.PRESS_RIGHT_TO_CONFIRM, 10, 205, true);
                 Display.Update(Display.Buffer);
-                Core.Environment.KeyPad.WaitForKeypress();
-                if (Core.Environment.KeyPad.keyCode == KeyPad.KeyCode.Right)
+                if (NextKey() == KeyPad.KeyCode.Right)
                 {
                     DeleteMeasurement(file);
                     file = Path.GetDirectoryName(file);
