@@ -17,7 +17,7 @@ namespace StandIn
             level = true;
             if (pin != Pins.Up && pin != Pins.Down && pin != Pins.Left && pin != Pins.Right && pin != Pins.Save && pin != Pins.Power)
                 return false;
-            Interlocked.Increment(ref reads);
+            if (pin == Pins.Up) Interlocked.Increment(ref reads);
             if (pin == pressed) { level = false; seen = true; }
             return true;
         }
@@ -49,7 +49,9 @@ namespace StandIn
 
         /// <summary>
         /// Drives the key's pin low and raises the key interrupt; releases the pin after at least
-        /// 150 ms once the firmware has read it, then waits until the firmware has handled the key.
+        /// 150 ms once the firmware has read it, then waits until the firmware has handled the key:
+        /// the interrupt handler has returned, or the keys are polled again (the Up key, which every
+        /// poll reads first, read three times).
         /// </summary>
         public static void Press(char key)
         {
@@ -63,7 +65,7 @@ namespace StandIn
             pressed = -1;
             long before = Interlocked.Read(ref reads);
             Thread.Sleep(50);
-            for (int i = 0; i < 6000 && Microsoft.SPOT.Hardware.NativeEventDispatcher.Busy && Interlocked.Read(ref reads) == before; i++)
+            for (int i = 0; i < 6000 && Microsoft.SPOT.Hardware.NativeEventDispatcher.Busy && Interlocked.Read(ref reads) < before + 3; i++)
                 Thread.Sleep(10);
         }
     }

@@ -82,6 +82,7 @@ namespace Tests
         /// <summary>Moves to the item with this text in the current menu and presses Right.</summary>
         public void Choose(string item)
         {
+            string away = "d", last = "";
             for (int i = 0; i < 40; i++)
             {
                 string[] items = Get<string[]>(() => Harness.MenuItems());
@@ -92,7 +93,11 @@ namespace Tests
                     Press("r");
                     return;
                 }
-                Press(at > 0 && at < current ? "u" : "d");
+                // Not on this page: down through the pages, and up once the last one is reached.
+                string seen = string.Join("|", items) + current;
+                if (at == 0 && seen == last) away = "u";
+                last = seen;
+                Press(at == 0 ? away : at < current ? "u" : "d");
             }
             throw new InvalidOperationException(item + " is not in " + Menu);
         }

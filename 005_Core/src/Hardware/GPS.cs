@@ -393,10 +393,9 @@ namespace Core.Hardware
 									// the exception is caught.
 									Satellites = int.Parse("0" + arrData[7]);
 									// GGA fields 2 to 5 hold latitude and its hemisphere, then
-									// longitude and its hemisphere. They are stored here into
-									// Longitude and Latitude in that order.
-									Longitude = NEMADegreesMinutesToFloat(arrData[2], arrData[3]);
-									Latitude = NEMADegreesMinutesToFloat(arrData[4], arrData[5]);
+									// longitude and its hemisphere.
+									Latitude = NEMADegreesMinutesToFloat(arrData[2], arrData[3]);
+									Longitude = NEMADegreesMinutesToFloat(arrData[4], arrData[5]);
 									// A fix reported with zero satellites is treated as no fix.
 									Fix = arrData[6] != "0";   // 0 = no fix, 1 = fix, 2 = differential fix
 									if (Satellites == 0)
