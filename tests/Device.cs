@@ -45,6 +45,14 @@ namespace Tests
 
         public bool PoweredOff { get { return harness.PoweredOff; } }
 
+        /// <summary>Power off with the Power key, then on again to the splash.</summary>
+        public void Restart()
+        {
+            Press("p");
+            WaitPoweredOff();
+            PowerOn();
+        }
+
         /// <summary>Presses each key (u d l r s p) and waits until the firmware has handled it.</summary>
         public void Press(string keys)
         {

@@ -4,7 +4,7 @@ namespace Tests
 {
     public class MenuTests
     {
-        static void OpenSetup(Device device)
+        internal static void OpenSetup(Device device)
         {
             device.Press("r", "UI.Menus.MainMenu");
             device.Choose("Device Setup");
@@ -43,10 +43,7 @@ namespace Tests
                 Assert.Equal(Core.Hardware.KeyPad.SoundVolume.Low, device.Get<Core.Hardware.KeyPad.SoundVolume>(() => Core.Environment.KeyPad.SoundVolumeLevel));
                 Assert.False(device.Get<bool>(() => Core.Hardware.Device.NotificationSoundsEnabled));
                 Assert.Equal(Core.Hardware.Backlight.IntensityLevel.Medium, device.Get<Core.Hardware.Backlight.IntensityLevel>(() => Core.Hardware.Backlight.Intensity));
-                device.Press("p");
-                device.WaitPoweredOff();
-
-                device.PowerOn();
+                device.Restart();
                 Assert.Equal(Core.Hardware.KeyPad.SoundVolume.Low, device.Get<Core.Hardware.KeyPad.SoundVolume>(() => Core.Environment.KeyPad.SoundVolumeLevel));
                 Assert.False(device.Get<bool>(() => Core.Hardware.Device.NotificationSoundsEnabled));
                 Assert.Equal(Core.Hardware.Backlight.IntensityLevel.Medium, device.Get<Core.Hardware.Backlight.IntensityLevel>(() => Core.Hardware.Backlight.Intensity));
@@ -66,10 +63,7 @@ namespace Tests
                 device.Press("l", "UI.Menus.MainMenu");
                 Assert.Contains("Instrumento de configuração", device.Get<string[]>(() => Harness.MenuItems()));
                 Assert.Equal(Core.Text.Phrases.Language.PORTUGUESE, device.Get<Core.Text.Phrases.Language>(() => Core.Utils.OldSettings.Language));
-                device.Press("p");
-                device.WaitPoweredOff();
-
-                device.PowerOn();
+                device.Restart();
                 Assert.Equal("Core.Text.Portuguese", device.Get<string>(() => Core.Text.Phrases.Common.GetType().FullName));
                 device.Press("r", "UI.Menus.MainMenu");
                 Assert.Contains("Instrumento de configuração", device.Get<string[]>(() => Harness.MenuItems()));

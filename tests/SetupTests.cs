@@ -4,15 +4,9 @@ namespace Tests
 {
     public class SetupTests
     {
-        static void OpenSetup(Device device)
-        {
-            device.Press("r", "UI.Menus.MainMenu");
-            device.Choose("Device Setup");
-        }
-
         static void OpenAdvanced(Device device)
         {
-            OpenSetup(device);
+            MenuTests.OpenSetup(device);
             device.Choose("Factory Setup");
             // 0000 becomes 1111, then Right past the end enters it.
             device.Press("urur" + "urur");
@@ -25,7 +19,7 @@ namespace Tests
             using (var device = new Device("gps_latitude=-33.8688", "gps_longitude=151.2093"))
             {
                 device.PowerOn();
-                OpenSetup(device);
+                MenuTests.OpenSetup(device);
                 device.Choose("GPS Receiver");
                 device.Choose("View Status");
                 device.Until(() => Core.Hardware.GPS.Fix && Core.Hardware.GPS.Satellites == 8);
@@ -43,7 +37,7 @@ namespace Tests
             using (var device = new Device("wifi_networks=Orchard:abc:-55;Packhouse:xyz:-70"))
             {
                 device.PowerOn();
-                OpenSetup(device);
+                MenuTests.OpenSetup(device);
                 device.Choose("Wireless Network");
                 device.Choose("Wifi State (Disabled)");
                 device.Choose("Enabled");
@@ -65,10 +59,7 @@ namespace Tests
                 device.Until(() => Core.Environment.KeyPad.OnlyAllowPower);
                 device.Press("r", "UI.Menus.Setup.Wifi.Menu");
                 Assert.Equal("Orchard", device.Get<string>(() => Core.Hardware.Esp32.SSID));
-                device.Press("p");
-                device.WaitPoweredOff();
-
-                device.PowerOn();
+                device.Restart();
                 Assert.Equal("Orchard", device.Get<string>(() => Core.Hardware.Esp32.SSID));
                 Assert.True(device.Get<bool>(() => Core.Hardware.Esp32.Enabled));
             }
@@ -80,7 +71,7 @@ namespace Tests
             using (var device = new Device())
             {
                 device.PowerOn();
-                OpenSetup(device);
+                MenuTests.OpenSetup(device);
                 device.Choose("Factory Setup");
                 device.Press("rrrrr");
                 Assert.Equal("Core.UI.GenericTextInput", device.Menu);
@@ -106,10 +97,7 @@ namespace Tests
                 device.Choose("Power Savings");
                 device.Choose("Enabled");
                 Assert.True(device.Get<bool>(() => Core.Hardware.Device.PowerSavingsEnabled));
-                device.Press("p");
-                device.WaitPoweredOff();
-
-                device.PowerOn();
+                device.Restart();
                 Assert.True(device.Get<bool>(() => Core.Hardware.Device.PowerSavingsEnabled));
                 OpenAdvanced(device);
                 device.Choose("Factory Reset");

@@ -18,12 +18,7 @@ namespace Core.Utils
         /// </summary>
         public static string Between(string aValue, string aStart, string aEnd)
         {
-            int start = aValue.IndexOf(aStart);
-            if (start == -1)
-                return "";
-            start += aStart.Length;
-            int end = aValue.IndexOf(aEnd, start);
-            return end == -1 ? aValue.Substring(start) : aValue.Substring(start, end - start);
+            return Between(aValue, aStart, aEnd, false);
         }
 
         /// <summary>
@@ -31,12 +26,19 @@ namespace Core.Utils
         /// </summary>
         public static string BetweenExact(string aValue, string aStart, string aEnd)
         {
+            return Between(aValue, aStart, aEnd, true);
+        }
+
+        private static string Between(string aValue, string aStart, string aEnd, bool aEndRequired)
+        {
             int start = aValue.IndexOf(aStart);
             if (start == -1)
                 return "";
             start += aStart.Length;
             int end = aValue.IndexOf(aEnd, start);
-            return end == -1 ? "" : aValue.Substring(start, end - start);
+            if (end == -1)
+                return aEndRequired ? "" : aValue.Substring(start);
+            return aValue.Substring(start, end - start);
         }
 
         /// <summary>
