@@ -80,5 +80,41 @@ namespace Tests
                 Assert.NotEqual(dm, other, 1);
             }
         }
+
+        [Fact]
+        public void LeftRemovesTheLastMeasuredSideWithItsStatisticsAndLog()
+        {
+            using (var device = new Device())
+            {
+                device.PowerOn();
+                LoadApp(device);
+                device.Press("l", "F75XDeviceApp.CustomAppCode+SplashAppMenu");
+                Measure(device);
+                device.Press("l");
+                device.Until(() => Harness.Menu() == "F75XDeviceApp.CustomAppCode+SplashAppMenu" && !Core.Environment.handlingKeyDown);
+                Assert.False(Directory.Exists(device.Card(Data + "BIN001/FRUIT001/SIDE001")));
+                Assert.Equal(0, device.Get<int>(() => Core.Utils.LotUtils.GetStats(Core.Utils.LotUtils.Root + @"BIN001", 0).RecordCount));
+                Assert.Single(File.ReadAllLines(device.Card(Data + "DisplayTest_AppLog.txt")));
+            }
+        }
+
+        [Fact]
+        public void AFailedCollectionLeavesNoRecord()
+        {
+            using (var device = new Device())
+            {
+                device.PowerOn();
+                LoadApp(device);
+                device.Press("l", "F75XDeviceApp.CustomAppCode+SplashAppMenu");
+                // The spectrometer's reading buffer gone: reading it fails.
+                device.Get<bool>(() => (Core.Hardware.Spectrometer.LastSpectra = null) == null);
+                device.Press("s");
+                device.Until(() => Core.Environment.KeyPad.OnlyAllowPower);
+                device.Press("r", "UI.Menus.Splash");
+                Assert.Empty(Directory.GetFiles(device.Card(Data), "*.f750dat", SearchOption.AllDirectories));
+                Assert.False(device.Get<bool>(() => Core.Hardware.Lamp.IsOn));
+                Assert.False(device.Get<bool>(() => Core.Environment.CurrentApp.ExitAppMenu));
+            }
+        }
     }
 }

@@ -145,6 +145,9 @@ namespace F75XDeviceApp
                 Lamp.Off();
                 Shutter.Close();
                 Shutter.Stop();
+                // The measurement is over; the menus draw again.
+                ExitAppMenu = false;
+                UI.Utils.ExitMenu = false;
                 return false;
             }
         }
