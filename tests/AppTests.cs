@@ -24,13 +24,25 @@ namespace Tests
             device.Until(() => Harness.Menu() == "F75XDeviceApp.CustomAppCode+SplashAppMenu" && !Core.Environment.handlingKeyDown, 120);
         }
 
+        static Common.Measurement FirstRecord()
+        {
+            string file = Directory.GetFiles(Core.Utils.LotUtils.Root + @"BIN001\FRUIT001\SIDE001").First(f => f.EndsWith(".f750dat"));
+            Common.Measurement record = Core.Environment.CurrentApp.CreateMeasurement();
+            record.FromBytes(File.ReadAllBytes(file));
+            return record;
+        }
+
+        public static object RecordLatitude()
+        {
+            Common.Measurement record = FirstRecord();
+            return record.GetType().GetField("Latitude").GetValue(record);
+        }
+
         /// <summary>The DM that the app's PLS model gives for a saved record, worked out again from its spectra.</summary>
         public static object ModelDM()
         {
             Common.App app = Core.Environment.CurrentApp;
-            string file = Directory.GetFiles(Core.Utils.LotUtils.Root + @"BIN001\FRUIT001\SIDE001").First(f => f.EndsWith(".f750dat"));
-            Common.Measurement record = app.CreateMeasurement();
-            record.FromBytes(File.ReadAllBytes(file));
+            Common.Measurement record = FirstRecord();
             app.BuildSpectra(record);
             app.SetPredictions(record);
             return ((float[])record.GetType().GetField("PredictionValues").GetValue(record))[0];
@@ -71,6 +83,7 @@ namespace Tests
                 string[] log = File.ReadAllLines(device.Card(Data + "DisplayTest_AppLog.txt"));
                 Assert.Equal(4, log.Length);
                 Assert.EndsWith("\t" + dm.ToString("F2", System.Globalization.CultureInfo.InvariantCulture), log[1]);
+                Assert.Equal(37.7749, device.Get<float>(() => RecordLatitude()), 3);
 
                 // Another sample, on the next side, gives another value.
                 device.SetInput("sample=" + string.Join(",", Enumerable.Range(0, 256).Select(i => (0.2 + 0.6 * i / 255.0 + 0.05 * System.Math.Sin(i / 9.0)).ToString(System.Globalization.CultureInfo.InvariantCulture))));

@@ -100,10 +100,8 @@ namespace F75XDeviceApp
                 measurement.AppName = Name;
                 measurement.Tags = Options.DefaultTags;
                 measurement.PCBTemperature = Temperature.Read();
-                measurement.Latitude = GPS.Latitude;
-                measurement.Longitude = GPS.Longitude;
-                measurement.GPSFixQuality = GPS.FixQuality;
-                measurement.GPSSatellites = (byte)GPS.Satellites;
+                // The receiver is read while the spectra are taken.
+                GPS.UpdateStatusAsync();
                 measurement.WavelengthInterpolationC0 = Settings.Read("Device.Spectrometer.C0", 300f, -9999, 9999);
                 measurement.WavelengthInterpolationC1 = Settings.Read("Device.Spectrometer.C1", 3.3f, -9999, 9999);
                 measurement.WavelengthInterpolationC2 = Settings.Read("Device.Spectrometer.C2", 0f, -9999, 9999);
@@ -134,6 +132,15 @@ namespace F75XDeviceApp
                     ? new float[measurement.SpectrometerSensorCount]
                     : Scan(Options.ReferenceIntegrationTime, Options.ReferenceScansToAverage);
                 Shutter.Stop();
+
+                while (GPS.updatingStatus)
+                {
+                    System.Threading.Thread.Sleep(10);
+                }
+                measurement.Latitude = GPS.Latitude;
+                measurement.Longitude = GPS.Longitude;
+                measurement.GPSFixQuality = GPS.FixQuality;
+                measurement.GPSSatellites = (byte)GPS.Satellites;
 
                 Processing.Draw();
                 BuildSpectra(measurement);
@@ -362,12 +369,13 @@ namespace F75XDeviceApp
             string file = Core.Environment.CurrentFile;
             string choice = UI.Utils.ShowMenu(new string[] { text.MEASUREMENT_DETAILS, text.VIEW_SPECTRA, text.DELETE_MEASUREMENT }, text.MEASUREMENT_DETAILS);
 
+            byte[] record = File.ReadAllBytes(file);
             AppMeasurement measurement = new AppMeasurement();
-            measurement.FromBytes(File.ReadAllBytes(file));
+            measurement.FromBytes(record);
 
             if (choice == text.MEASUREMENT_DETAILS)
             {
-                RecordDetails.Draw(Path.GetFileName(file), measurement.AppName, measurement.Timestamp, (int)new FileInfo(file).Length,
+                RecordDetails.Draw(Path.GetFileName(file), measurement.AppName, measurement.Timestamp, record.Length,
                     measurement.Latitude, measurement.Longitude, (int)(measurement.SampleIntegrationTime * 10), (int)(measurement.ReferenceIntegrationTime * 10));
                 NextKey();
             }
