@@ -34,6 +34,13 @@ namespace Tests
                 // Back in the browser at the record's lot, drawn with its two records.
                 Assert.EndsWith("SIDE001", device.Get<string>(() => Core.Environment.CurrentFile));
 
+                device.Press("r");
+                device.Press("r", "Core.UI.GenericMenu");
+                device.Choose("Measurement Details");
+                device.Until(() => Core.Environment.KeyPad.IgnoreKeys);
+                device.Press("r", "UI.Menus.Lots.Browse");
+                Assert.Equal(@"BIN001\FRUIT001\SIDE001\", device.Get<string>(() => Core.Environment.CurrentLot));
+
                 // Left at the root goes back to the main menu, where the keys still work.
                 for (int i = 0; i < 4 && device.Menu != "UI.Menus.MainMenu"; i++)
                     device.Press("l");

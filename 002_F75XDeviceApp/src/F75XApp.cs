@@ -246,14 +246,7 @@ namespace F75XDeviceApp
             AppMeasurement measurement = new AppMeasurement();
             measurement.FromBytes(File.ReadAllBytes(aMeasurementFile));
             string lot = Path.GetDirectoryName(aMeasurementFile);
-            // The browser hands on upper-cased names; the card may keep the file under another case.
-            foreach (string file in Directory.GetFiles(lot))
-            {
-                if (string.Compare(Path.GetFileName(file), Path.GetFileName(aMeasurementFile), true) == 0)
-                {
-                    aMeasurementFile = file;
-                }
-            }
+            aMeasurementFile = CardPath(aMeasurementFile);
 
             LotUtils.RemoveStats(lot, 0, 0);
             for (int k = 0; k < measurement.PredictionValues.Length; k++)
@@ -264,6 +257,21 @@ namespace F75XDeviceApp
             base.DeleteMeasurement(aMeasurementFile);
             LotUtils.DeleteEmptyLots(lot);
             SDCard.Flush();
+        }
+
+        /// <summary>
+        /// The browser hands on upper-cased names; this is the file's name as the card keeps it.
+        /// </summary>
+        static string CardPath(string aFile)
+        {
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(aFile)))
+            {
+                if (string.Compare(Path.GetFileName(file), Path.GetFileName(aFile), true) == 0)
+                {
+                    return file;
+                }
+            }
+            return aFile;
         }
 
         /// <summary>
@@ -366,7 +374,7 @@ namespace F75XDeviceApp
         public override void ShowMeasurementMenu()
         {
             Core.Text.AbstractBaseClass text = Core.Text.Phrases.Common;
-            string file = Core.Environment.CurrentFile;
+            string file = CardPath(Core.Environment.CurrentFile);
             string choice = UI.Utils.ShowMenu(new string[] { text.MEASUREMENT_DETAILS, text.VIEW_SPECTRA, text.DELETE_MEASUREMENT }, text.MEASUREMENT_DETAILS);
 
             byte[] record = File.ReadAllBytes(file);
