@@ -40,6 +40,11 @@ namespace Tests
                 device.Choose("Disabled");
                 device.Choose("Backlight Intensity");
                 device.Choose("Medium");
+                // Up and Down preview a level; Left puts the kept one back.
+                device.Choose("Backlight Intensity");
+                device.Press("d");
+                Assert.Equal(Core.Hardware.Backlight.IntensityLevel.High, device.Get<Core.Hardware.Backlight.IntensityLevel>(() => Core.Hardware.Backlight.Intensity));
+                device.Press("l", "UI.Menus.Setup.Menu");
                 Assert.Equal(Core.Hardware.KeyPad.SoundVolume.Low, device.Get<Core.Hardware.KeyPad.SoundVolume>(() => Core.Environment.KeyPad.SoundVolumeLevel));
                 Assert.False(device.Get<bool>(() => Core.Hardware.Device.NotificationSoundsEnabled));
                 Assert.Equal(Core.Hardware.Backlight.IntensityLevel.Medium, device.Get<Core.Hardware.Backlight.IntensityLevel>(() => Core.Hardware.Backlight.Intensity));

@@ -64,9 +64,9 @@ namespace UI.Menus.Setup
         {
             if (aKeyCode == KeyPad.KeyCode.Left)
             {
-                // Restores the stored level only; the value used by Backlight.On is not reset
-                // here.
+                // Restores the level from before the preview, stored and shown.
                 Core.Utils.Settings.Write("Device.Backlight.Intensity", this.oldIntensity);
+                Core.Hardware.Backlight.Intensity = (Core.Hardware.Backlight.IntensityLevel)this.oldIntensity;
 
                 Core.Hardware.Backlight.On();
 
