@@ -17,6 +17,14 @@ namespace Tests
             device.Press("r", "UI.Menus.MainMenu");
         }
 
+        /// <summary>Powers on, loads the app and goes to its bin screen.</summary>
+        public static void OpenApp(Device device)
+        {
+            device.PowerOn();
+            LoadApp(device);
+            device.Press("l", "F75XDeviceApp.CustomAppCode+SplashAppMenu");
+        }
+
         /// <summary>Save, then wait until the app's bin screen takes the keys again.</summary>
         public static void Measure(Device device)
         {
@@ -68,9 +76,7 @@ namespace Tests
         {
             using (var device = new Device())
             {
-                device.PowerOn();
-                LoadApp(device);
-                device.Press("l", "F75XDeviceApp.CustomAppCode+SplashAppMenu");
+                OpenApp(device);
                 Measure(device);
 
                 string side = device.Card(Data + "BIN001/FRUIT001/SIDE001/");
@@ -99,9 +105,7 @@ namespace Tests
         {
             using (var device = new Device())
             {
-                device.PowerOn();
-                LoadApp(device);
-                device.Press("l", "F75XDeviceApp.CustomAppCode+SplashAppMenu");
+                OpenApp(device);
                 Measure(device);
                 device.Press("l");
                 device.Until(() => Harness.Menu() == "F75XDeviceApp.CustomAppCode+SplashAppMenu" && !Core.Environment.handlingKeyDown);
@@ -116,9 +120,7 @@ namespace Tests
         {
             using (var device = new Device())
             {
-                device.PowerOn();
-                LoadApp(device);
-                device.Press("l", "F75XDeviceApp.CustomAppCode+SplashAppMenu");
+                OpenApp(device);
                 // The spectrometer's reading buffer gone: reading it fails.
                 device.Get<bool>(() => (Core.Hardware.Spectrometer.LastSpectra = null) == null);
                 device.Press("s");

@@ -10,9 +10,7 @@ namespace Tests
         {
             using (var device = new Device())
             {
-                device.PowerOn();
-                AppTests.LoadApp(device);
-                device.Press("l", "F75XDeviceApp.CustomAppCode+SplashAppMenu");
+                AppTests.OpenApp(device);
                 AppTests.Measure(device);
                 string side = device.Card(AppTests.Data + "BIN001/FRUIT001/SIDE001/");
 
