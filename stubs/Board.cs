@@ -18,6 +18,9 @@ namespace StandIn
         static DateTime inputsStamp;
         public static readonly object Sync = new object();
 
+        /// <summary>When the screen or the beeper last changed.</summary>
+        public static DateTime LastActivity = DateTime.Now;
+
         /// <summary>Called instead of ending the process when the power latch drops (tests).</summary>
         public static Action PoweredOff;
 
@@ -107,6 +110,7 @@ namespace StandIn
         {
             bool was;
             lock (outputs) { was = Output(pin, false); outputs[pin] = level; }
+            if (pin == Pins.Beeper) LastActivity = DateTime.Now;
             if (pin == Pins.ShutterState && !level) Spectrometer.ShutterOpen = Output(Pins.ShutterDirection, false);
             if (pin == Pins.PowerLatch && was && !level) PowerOff();
         }
@@ -155,7 +159,7 @@ namespace StandIn
     public static class Pins
     {
         public const int PowerLatch = 30, SdDetect = 89, BoardId = 51, GpsBoot = 68, KeyInterrupt = 102,
-            Lamp = 103, ShutterState = 60, ShutterDirection = 59, DisplayChipSelect = 38, FlashChipSelect = 2,
+            Lamp = 103, Beeper = 28, ShutterState = 60, ShutterDirection = 59, DisplayChipSelect = 38, FlashChipSelect = 2,
             Up = 106, Down = 54, Left = 99, Right = 107, Save = 33, Power = 69;
     }
 }

@@ -63,6 +63,8 @@ namespace Microsoft.SPOT.Hardware
 
         public static bool Busy { get { lock (queue) return queue.Count > 0 || running > 0; } }
 
+        public static bool Listening(int pin) { lock (all) return all.Exists(d => d.pin == pin && d.enabled && d.OnInterrupt != null); }
+
         public static void Raise(int pin, uint state)
         {
             NativeEventDispatcher[] targets;

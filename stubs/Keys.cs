@@ -40,8 +40,13 @@ namespace StandIn
         {
             new Thread(() =>
             {
-                int c;
-                while (!stopped && (c = Console.In.Read()) >= 0) Press((char)c);
+                int c = Console.In.Read();
+                // Like a person, the first key waits until the keypad is there and the start-up has
+                // settled: screen and beeper still for 1.5 s.
+                for (int i = 0; i < 1200 && !(Microsoft.SPOT.Hardware.NativeEventDispatcher.Listening(Pins.KeyInterrupt)
+                    && DateTime.Now - Board.LastActivity > TimeSpan.FromSeconds(1.5)); i++)
+                    Thread.Sleep(100);
+                for (; !stopped && c >= 0; c = Console.In.Read()) Press((char)c);
             }) { IsBackground = true }.Start();
         }
 

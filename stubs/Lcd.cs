@@ -27,6 +27,7 @@ namespace StandIn
                 else if (data.Length > 0 && (data[0] & 0x20) != 0) Array.Copy(Blank(), shown, shown.Length);
                 else return;
                 WritePng(Path.Combine(Board.Folder, "screen.png"));
+                Board.LastActivity = DateTime.Now;
             }
         }
 
