@@ -146,10 +146,12 @@ namespace StandIn
             Memory.SaveRamForReboot();
             Memory.Save();
             if (PoweredOff != null) { PoweredOff(); return; }
+            Memory.HandedOver = true;
             var self = System.Reflection.Assembly.GetEntryAssembly().Location;
-            var psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + self + "\"") { UseShellExecute = false };
+            var psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + self + "\"") { UseShellExecute = false, RedirectStandardInput = true };
             var p = System.Diagnostics.Process.Start(psi);
-            Keys.Stop();
+            p.StandardInput.AutoFlush = true;
+            Keys.ForwardTo(p.StandardInput);
             p.WaitForExit();
             System.Environment.Exit(p.ExitCode);
         }

@@ -10,7 +10,7 @@ namespace StandIn
         static int pressed = -1;
         static bool seen;
         static long reads;
-        static bool stopped;
+        static System.IO.TextWriter forward;
 
         public static bool Level(int pin, out bool level)
         {
@@ -46,11 +46,17 @@ namespace StandIn
                 for (int i = 0; i < 1200 && !(Microsoft.SPOT.Hardware.NativeEventDispatcher.Listening(Pins.KeyInterrupt)
                     && DateTime.Now - Board.LastActivity > TimeSpan.FromSeconds(1.5)); i++)
                     Thread.Sleep(100);
-                for (; !stopped && c >= 0; c = Console.In.Read()) Press((char)c);
+                for (; c >= 0; c = Console.In.Read())
+                {
+                    if (forward != null) forward.Write((char)c);
+                    else Press((char)c);
+                }
+                if (forward != null) forward.Close();
             }) { IsBackground = true }.Start();
         }
 
-        public static void Stop() { stopped = true; }
+        /// <summary>After a reboot into a new process, the keys go on to it.</summary>
+        public static void ForwardTo(System.IO.TextWriter aProcessInput) { forward = aProcessInput; }
 
         /// <summary>
         /// Drives the key's pin low and raises the key interrupt; releases the pin after at least
@@ -61,7 +67,7 @@ namespace StandIn
         public static void Press(char key)
         {
             int pin = PinOf(key);
-            if (pin < 0 || stopped) return;
+            if (pin < 0) return;
             seen = false;
             pressed = pin;
             Microsoft.SPOT.Hardware.NativeEventDispatcher.Raise(Pins.KeyInterrupt, 1);

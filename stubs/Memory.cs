@@ -33,10 +33,14 @@ namespace StandIn
             registers[CR] = LOCK;
         }
 
+        /// <summary>Set once a reboot has handed the device to a new process.</summary>
+        public static bool HandedOver;
+
         public static void Save()
         {
             lock (Board.Sync)
             {
+                if (HandedOver) return;
                 System.IO.File.WriteAllBytes(File("internal-flash.bin"), Internal);
                 System.IO.File.WriteAllBytes(File("external-flash.bin"), Nor);
             }
