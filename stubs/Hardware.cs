@@ -110,7 +110,6 @@ namespace Microsoft.SPOT.Hardware
     {
         public OutputPort(Cpu.Pin pin, bool initialState) : base(pin) { Board.Write(this.pin, initialState); }
         public void Write(bool state) { Board.Write(pin, state); }
-        public bool Read() { return Board.Output(pin, false); }
     }
 
     public class InputPort : Port
@@ -148,10 +147,10 @@ namespace Microsoft.SPOT.Hardware
 
     public class AnalogOutput : IDisposable
     {
-        public double Scale = 1, Offset;
-        public static double LastValue;
+        public double Scale = 1;
         public AnalogOutput(Cpu.AnalogOutputChannel channel) { }
-        public void Write(double level) { LastValue = level * Scale + Offset; }
+        /// <summary>The spectrometer's counts do not depend on its DAC offset here.</summary>
+        public void Write(double level) { }
         public void Dispose() { }
     }
 
@@ -193,8 +192,8 @@ namespace Microsoft.SPOT.Hardware
 
     public static class Utility
     {
-        public static DateTime LocalTime = DateTime.Now;
-        public static void SetLocalTime(DateTime time) { LocalTime = time; }
+        /// <summary>The machine's clock is never changed; the RTC keeps the device's time.</summary>
+        public static void SetLocalTime(DateTime time) { }
 
         public static uint ExtractValueFromArray(byte[] data, int pos, int size)
         {
