@@ -16,7 +16,7 @@ namespace F75XDeviceApp
 	    	app.Name = @"DisplayTest";
 	    	app.TextOutputFile = "DisplayTest_AppLog.txt";
 	    	// The DateTime is built from a tick count of 100-nanosecond intervals.
-	    	app.BuildDate = new DateTime(132512203210979629);
+	    	app.BuildDate = new DateTime(637423435210979629);
 	    	app.ID = new Guid(new byte[] {113,89,156,201,111,137,142,77,191,27,171,54,130,19,141,51});
 	    	    	
 	    	Core.Environment.SettingsFolder = @"\SD\Apps\DisplayTest\Settings\";    	
@@ -27,7 +27,7 @@ namespace F75XDeviceApp
 					PLSModel model0 = new PLSModel();
 					
 				
-				model0.BuildDate = new DateTime(132512203211057580);
+				model0.BuildDate = new DateTime(637423435211057580);
 				model0.ID = new Guid(new byte[] {254,219,86,234,68,75,57,66,191,40,120,97,253,235,175,209});
 				model0.Name = @"DM";
 				model0.PredictionName = @"DM";
