@@ -104,7 +104,7 @@ namespace StandIn
             {
                 byte[] record = new byte[1024];
                 Put(record, 0, kv.Value, 1);
-                Put(record, 66, kv.Value, 1);
+                Put(record, 66, kv.Value, 1, kv.Key >= '0' && kv.Key <= '9' ? 13 : "/: ".IndexOf(kv.Key) >= 0 ? 6 : 0);
                 Put(record, 230, kv.Value, 2);
                 output.WriteByte((byte)kv.Key); output.WriteByte((byte)(kv.Key >> 8));
                 output.Write(record, 0, record.Length);
@@ -112,13 +112,16 @@ namespace StandIn
             return output.ToArray();
         }
 
-        static void Put(byte[] record, int at, bool[,] g, int scale)
+        /// <summary>A width other than 0 centres the glyph in that many columns, as the device's
+        /// small digits (13 px) and date separators (6 px) are.</summary>
+        static void Put(byte[] record, int at, bool[,] g, int scale, int width = 0)
         {
-            int w = g.GetLength(0) * scale, h = 16 * scale;
+            int gw = g.GetLength(0), left = width == 0 ? 0 : (width - gw) / 2;
+            int w = (width == 0 ? gw : width) * scale, h = 16 * scale;
             record[at] = (byte)w; record[at + 1] = (byte)h;
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
-                    if (g[x / scale, y / scale])
+                    if (x / scale - left >= 0 && x / scale - left < gw && g[x / scale - left, y / scale])
                     {
                         int bit = y * w + x;
                         record[at + 2 + bit / 8] |= (byte)(0x80 >> (bit % 8));

@@ -62,7 +62,11 @@ namespace StandIn
 
         static bool IsWhite(byte[] frame, int x, int y) { return (frame[Index(x / 8 + 1, y)] & (0x80 >> (x & 7))) != 0; }
 
-        /// <summary>Params [invert][x lo][x hi][y lo][y hi][w][h] then the bitmap, row by row, high bit first; set bits are ink.</summary>
+        /// <summary>
+        /// Params [invert][x lo][x hi][y lo][y hi][w][h] then the bitmap, row by row, high bit first;
+        /// set bits are ink. Invert set draws black ink on white, as the firmware writes on its
+        /// white screens (ClearScreenBuffer(false)); clear draws white on black.
+        /// </summary>
         static void Glyph(byte[] frame, byte[] p)
         {
             bool invert = p[0] != 0;
@@ -72,7 +76,7 @@ namespace StandIn
                 {
                     int bit = y * w + x;
                     bool ink = 7 + bit / 8 < p.Length && (p[7 + bit / 8] & (0x80 >> (bit % 8))) != 0;
-                    SetPixel(frame, x0 + x, y0 + y, ink == invert);
+                    SetPixel(frame, x0 + x, y0 + y, ink != invert);
                 }
         }
 

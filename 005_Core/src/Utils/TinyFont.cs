@@ -50,7 +50,7 @@ namespace Core.Utils
 
         public static void DrawString(ref byte[] aBytes, string aValue, int aX, int aY)
         {
-            DrawString(ref aBytes, aValue, aX, aY, false);
+            DrawString(ref aBytes, aValue, aX, aY, true);
         }
 
         /// <summary>
