@@ -15,11 +15,11 @@ namespace StandIn
         public static string CardFolder;
         static readonly Dictionary<int, bool> outputs = new Dictionary<int, bool>();
         static readonly Dictionary<string, string> inputs = new Dictionary<string, string>();
-        static DateTime inputsStamp;
+        static string inputsText;
         public static readonly object Sync = new object();
 
         /// <summary>When the screen or the beeper last changed.</summary>
-        public static DateTime LastActivity = DateTime.Now;
+        public static DateTime LastActivity = DateTime.UtcNow;
 
         /// <summary>Called instead of ending the process when the power latch drops (tests).</summary>
         public static Action PoweredOff;
@@ -59,9 +59,9 @@ namespace StandIn
         static void ReadInputs()
         {
             string file = Path.Combine(Folder, "inputs.txt");
-            inputsStamp = File.GetLastWriteTimeUtc(file);
+            inputsText = File.ReadAllText(file);
             var read = new Dictionary<string, string>();
-            foreach (string line in File.ReadAllLines(file))
+            foreach (string line in inputsText.Split('\n'))
             {
                 int eq = line.IndexOf('=');
                 if (line.StartsWith("#") || eq < 1) continue;
@@ -79,7 +79,7 @@ namespace StandIn
                 try
                 {
                     string file = Path.Combine(Folder, "inputs.txt");
-                    if (File.GetLastWriteTimeUtc(file) != inputsStamp) ReadInputs();
+                    if (File.ReadAllText(file) != inputsText) ReadInputs();
                 }
                 catch (IOException) { }
                 Card.AddUpperCaseNames(CardFolder, 3);
@@ -110,7 +110,7 @@ namespace StandIn
         {
             bool was;
             lock (outputs) { was = Output(pin, false); outputs[pin] = level; }
-            if (pin == Pins.Beeper) LastActivity = DateTime.Now;
+            if (pin == Pins.Beeper) LastActivity = DateTime.UtcNow;
             if (pin == Pins.ShutterState && !level) Spectrometer.ShutterOpen = Output(Pins.ShutterDirection, false);
             if (pin == Pins.PowerLatch && was && !level) PowerOff();
         }

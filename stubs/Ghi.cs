@@ -6,20 +6,23 @@ using StandIn;
 
 namespace GHI.OSHW.Hardware
 {
-    /// <summary>The RTC keeps an offset from the machine's clock in the device folder.</summary>
+    /// <summary>
+    /// The RTC keeps an offset from the machine's UTC time in the device folder; without one it
+    /// reads the local time.
+    /// </summary>
     public static class RTC
     {
         static string File { get { Board.Start(); return Path.Combine(Board.Folder, "rtc-offset.txt"); } }
 
         public static DateTime GetTime()
         {
-            long offset = 0;
+            long offset = (DateTime.Now - DateTime.UtcNow).Ticks;
             if (System.IO.File.Exists(File)) long.TryParse(System.IO.File.ReadAllText(File).Trim(), out offset);
-            return DateTime.Now.AddTicks(offset);
+            return new DateTime(DateTime.UtcNow.Ticks + offset);
         }
 
         public static void Initialize() { }
-        public static void SetTime(DateTime time) { System.IO.File.WriteAllText(File, (time - DateTime.Now).Ticks.ToString()); }
+        public static void SetTime(DateTime time) { System.IO.File.WriteAllText(File, (time.Ticks - DateTime.UtcNow.Ticks).ToString()); }
     }
 
     /// <summary>Mounting makes the card folder appear at /SD, where MONO_IOMAP maps \SD.</summary>

@@ -149,8 +149,8 @@ namespace Microsoft.SPOT.Hardware
     {
         public double Scale = 1;
         public AnalogOutput(Cpu.AnalogOutputChannel channel) { }
-        /// <summary>The spectrometer's counts do not depend on its DAC offset here.</summary>
-        public void Write(double level) { }
+        /// <summary>The only output is the spectrometer's DAC offset.</summary>
+        public void Write(double level) { Spectrometer.DacOffset = level * Scale; }
         public void Dispose() { }
     }
 
@@ -192,8 +192,18 @@ namespace Microsoft.SPOT.Hardware
 
     public static class Utility
     {
-        /// <summary>The machine's clock is never changed; the RTC keeps the device's time.</summary>
-        public static void SetLocalTime(DateTime time) { }
+        /// <summary>
+        /// DateTime.Now gives the time set, moving on from there: the local zone becomes one whose
+        /// offset is that time less the machine's UTC time. The machine's clock is not changed.
+        /// </summary>
+        public static void SetLocalTime(DateTime time)
+        {
+            const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
+            var zone = TimeZoneInfo.CreateCustomTimeZone("Device", TimeSpan.Zero, "Device", "Device");
+            typeof(TimeZoneInfo).GetField("_baseUtcOffset", hidden).SetValue(zone, time - DateTime.UtcNow);
+            object cache = typeof(TimeZoneInfo).GetField("s_cachedData", hidden).GetValue(null);
+            cache.GetType().GetField("_localTimeZone", hidden).SetValue(cache, zone);
+        }
 
         public static uint ExtractValueFromArray(byte[] data, int pos, int size)
         {

@@ -44,7 +44,7 @@ namespace StandIn
                 // Like a person, the first key waits until the keypad is there and the start-up has
                 // settled: screen and beeper still for 1.5 s.
                 for (int i = 0; i < 1200 && !(Microsoft.SPOT.Hardware.NativeEventDispatcher.Listening(Pins.KeyInterrupt)
-                    && DateTime.Now - Board.LastActivity > TimeSpan.FromSeconds(1.5)); i++)
+                    && DateTime.UtcNow - Board.LastActivity > TimeSpan.FromSeconds(1.5)); i++)
                     Thread.Sleep(100);
                 for (; c >= 0; c = Console.In.Read())
                 {

@@ -27,7 +27,7 @@ namespace StandIn
                 else if (data.Length > 0 && (data[0] & 0x20) != 0) Array.Copy(Blank(), shown, shown.Length);
                 else return;
                 WritePng(Path.Combine(Board.Folder, "screen.png"));
-                Board.LastActivity = DateTime.Now;
+                Board.LastActivity = DateTime.UtcNow;
             }
         }
 
@@ -81,11 +81,13 @@ namespace StandIn
 
     /// <summary>
     /// The spectrometer: counts per pixel = lamp (off: 0) x reflectance (shutter closed: the
-    /// internal reference, 1; open: the sample) x a smooth sensor response x integration time (ms).
+    /// internal reference, 1; open: the sample) x a smooth sensor response x integration time (ms),
+    /// shifted by 100,000 counts per unit of DAC offset from its mid-scale (0.5), within 0..65535.
     /// </summary>
     public static class Spectrometer
     {
         public static bool ShutterOpen;
+        public static double DacOffset;
 
         public static void Scan(byte[] request, byte[] reply, int integrationMs)
         {
@@ -97,7 +99,8 @@ namespace StandIn
                 if (ShutterOpen)
                     double.TryParse(sample[Math.Min(i, sample.Length - 1)], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out reflectance);
                 double response = 20 + 80 * Math.Sin(Math.PI * (i + 10) / 276.0);
-                uint counts = lamp ? (uint)Math.Max(0, reflectance * response * integrationMs) : 0;
+                double light = lamp ? Math.Max(0, reflectance * response * integrationMs) : 0;
+                uint counts = (uint)Math.Max(0, Math.Min(65535, light + 100000 * (DacOffset - 0.5)));
                 reply[4 * i] = (byte)counts; reply[4 * i + 1] = (byte)(counts >> 8);
                 reply[4 * i + 2] = (byte)(counts >> 16); reply[4 * i + 3] = (byte)(counts >> 24);
             }

@@ -31,7 +31,7 @@ namespace System.IO.Ports
 
         public SerialPort(string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits) { Board.Start(); name = portName; }
 
-        public void Open() { nextBurst = DateTime.Now.AddMilliseconds(200); }
+        public void Open() { nextBurst = DateTime.UtcNow.AddMilliseconds(200); }
         public void Close() { incoming.Clear(); }
         public void Dispose() { Close(); }
         public void DiscardInBuffer() { lock (incoming) incoming.Clear(); }
@@ -41,9 +41,9 @@ namespace System.IO.Ports
         {
             get
             {
-                if (name == "COM4" && DateTime.Now >= nextBurst)
+                if (name == "COM4" && DateTime.UtcNow >= nextBurst)
                 {
-                    nextBurst = DateTime.Now.AddSeconds(1);
+                    nextBurst = DateTime.UtcNow.AddSeconds(1);
                     Send(Gps.Burst(DateTime.UtcNow));
                 }
                 lock (incoming) return incoming.Count;

@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 namespace Tests
@@ -62,6 +63,84 @@ namespace Tests
                 device.Restart();
                 Assert.Equal("Orchard", device.Get<string>(() => Core.Hardware.Esp32.SSID));
                 Assert.True(device.Get<bool>(() => Core.Hardware.Esp32.Enabled));
+            }
+        }
+
+        /// <summary>From the first character shown, Up through chars to each one of value, then Right.</summary>
+        static void Enter(Device device, char[] shown, string value, string chars)
+        {
+            for (int i = 0; i < value.Length; i++)
+                device.Press(new string('u', (chars.IndexOf(value[i]) - chars.IndexOf(shown[i]) + chars.Length) % chars.Length) + "r");
+        }
+
+        static void EnterDate(Device device, string digits)
+        {
+            Enter(device, device.Get<char[]>(() => Harness.Field("UI.Menus.Setup.SetDate", "Value")), digits, "0123456789");
+        }
+
+        static void EnterNumber(Device device, string value)
+        {
+            Enter(device, device.Get<char[]>(() => ((Core.Screens.GenericDataInput)Core.UI.MenuController.CurrentMenu).Word), value, "0123456789.");
+        }
+
+        [Fact]
+        public void ADateSetInSetupIsTheDeviceClockAfterARestartToo()
+        {
+            // Without a fix the receiver gives no time to take the clock over.
+            using (var device = new Device("gps_fix=no"))
+            {
+                device.PowerOn();
+                MenuTests.OpenSetup(device);
+                device.Choose("Date and time");
+                string now = new string(device.Get<char[]>(() => Harness.Field("UI.Menus.Setup.SetDate", "Value")));
+                // Month 13 is refused and changes nothing; Left goes back to the last digit.
+                EnterDate(device, "13" + now.Substring(2));
+                Assert.True(device.Get<bool>(() => Harness.Field("UI.Menus.Setup.SetDate", "ErrorShown")));
+                Assert.NotEqual(2030, device.Get<DateTime>(() => DateTime.Now).Year);
+                device.Press("llllllllllll");
+
+                EnterDate(device, "010220301020");
+                device.Until(() => Harness.Menu() == "UI.Menus.Setup.Menu");
+                DateTime set = new DateTime(2030, 1, 2, 10, 20, 0);
+                Assert.InRange(device.Get<DateTime>(() => DateTime.Now), set, set.AddMinutes(3));
+                device.Restart();
+                Assert.InRange(device.Get<DateTime>(() => DateTime.Now), set, set.AddMinutes(3));
+            }
+        }
+
+        /// <summary>The mean count of the 256 pixels in a 10 s scan, as the DAC offset sweep takes it.</summary>
+        public static object MeanCount()
+        {
+            Core.Hardware.Spectrometer.Read(10.0f, 10);
+            float sum = 0;
+            foreach (float count in Core.Hardware.Spectrometer.LastSpectra) sum += count;
+            return sum / 256;
+        }
+
+        [Fact]
+        public void TheDacOffsetSweepStoresTheOffsetThatReachesATargetCount()
+        {
+            using (var device = new Device())
+            {
+                device.PowerOn();
+                OpenAdvanced(device);
+                device.Choose("Spectrometer");
+                device.Choose("Spectrometer DAC Offset");
+                EnterNumber(device, "30000");
+                device.Press("r", "UI.Menus.Setup.Advanced.Spectrometer.Menu");
+                float offset = device.Get<float>(() => Core.Utils.Settings.Read("Device.Spectrometer.DACOffset", 0f, 0f, 1f));
+                Assert.InRange(offset, 0.01f, 0.99f);
+                Assert.InRange(device.Get<float>(() => MeanCount()), 29900f, 30100f);
+
+                // A count that no offset reaches stores nothing, and the prompt stays.
+                device.Choose("Spectrometer DAC Offset");
+                EnterNumber(device, "70000");
+                device.Press("r");
+                Assert.Equal("Core.UI.GenericTextInput", device.Menu);
+                device.Press("llllll", "UI.Menus.Setup.Advanced.Spectrometer.Menu");
+                device.Restart();
+                Assert.Equal(offset, device.Get<float>(() => Core.Utils.Settings.Read("Device.Spectrometer.DACOffset", 0f, 0f, 1f)));
+                Assert.InRange(device.Get<float>(() => MeanCount()), 29900f, 30100f);
             }
         }
 
