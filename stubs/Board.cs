@@ -161,7 +161,7 @@ namespace StandIn
     public static class Pins
     {
         public const int PowerLatch = 30, SdDetect = 89, BoardId = 51, GpsBoot = 68, KeyInterrupt = 102,
-            Lamp = 103, Beeper = 28, ShutterState = 60, ShutterDirection = 59, DisplayChipSelect = 38, FlashChipSelect = 2,
+            Lamp = 103, Beeper = 28, ShutterState = 60, ShutterDirection = 59, DisplayChipSelect = 38, FlashChipSelect = 2, FlashWrite = 3,
             Up = 106, Down = 54, Left = 99, Right = 107, Save = 33, Power = 69;
     }
 }

@@ -96,8 +96,9 @@ namespace StandIn
                 if (address == CR)
                 {
                     if ((registers[CR] & LOCK) != 0) return;
-                    // SER with STRT erases; the stand-in erases the font table that FontLoader rewrites.
-                    if ((value & 2) != 0 && (value & (1u << 16)) != 0)
+                    // SER with STRT erases the sector in SNB; sector 10 is the 128 KiB at 0x080C0000,
+                    // the font table that FontLoader rewrites.
+                    if ((value & 2) != 0 && (value & (1u << 16)) != 0 && ((value >> 3) & 0x1F) == 10)
                         lock (Board.Sync) for (int i = 0; i < 0x20000; i++) Internal[i] = 0xFF;
                     value &= ~(1u << 16);
                 }

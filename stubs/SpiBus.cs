@@ -40,8 +40,9 @@ namespace StandIn
                 case 0x9F: reply = new byte[] { 0xFF, 0x01, 0x02, 0x20, 0x4D, 0x00, 0x80 }; break;
                 case 0x06: writeEnabled = true; return;
                 case 0x04: writeEnabled = false; return;
-                case 0xDC: if (writeEnabled) Memory.NorErase(Address(cmd)); return;
-                case 0x12: if (writeEnabled) Memory.NorProgram(Address(cmd), cmd, 5, cmd.Length - 5); return;
+                // Erase and program need write enable and the write-protect pin high.
+                case 0xDC: if (writeEnabled && Board.Output(Pins.FlashWrite, false)) Memory.NorErase(Address(cmd)); return;
+                case 0x12: if (writeEnabled && Board.Output(Pins.FlashWrite, false)) Memory.NorProgram(Address(cmd), cmd, 5, cmd.Length - 5); return;
                 case 0x0C:
                     reply = new byte[6 + (read == null ? 0 : read.Length)];
                     Memory.NorRead(Address(cmd), reply, 6, reply.Length - 6);

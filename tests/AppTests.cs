@@ -46,6 +46,17 @@ namespace Tests
             return record.GetType().GetField("Latitude").GetValue(record);
         }
 
+        /// <summary>A saved record with tags of 300 bytes, written and read back: its latitude.</summary>
+        public static object LongTagsLatitude()
+        {
+            Common.Measurement record = FirstRecord();
+            record.Tags = new string('t', 300);
+            var stream = new MemoryStream();
+            record.ToStream(stream);
+            record.FromBytes(stream.ToArray());
+            return record.GetType().GetField("Latitude").GetValue(record);
+        }
+
         /// <summary>The DM that the app's PLS model gives for a saved record, worked out again from its spectra.</summary>
         public static object ModelDM()
         {
@@ -90,6 +101,8 @@ namespace Tests
                 Assert.Equal(4, log.Length);
                 Assert.EndsWith("\t" + dm.ToString("F2", System.Globalization.CultureInfo.InvariantCulture), log[1]);
                 Assert.Equal(37.7749, device.Get<float>(() => RecordLatitude()), 3);
+                // Tags longer than the one-byte length keep the fields after them in step.
+                Assert.Equal(37.7749, device.Get<float>(() => LongTagsLatitude()), 3);
 
                 // Another sample, on the next side, gives another value.
                 device.SetInput("sample=" + string.Join(",", Enumerable.Range(0, 256).Select(i => (0.2 + 0.6 * i / 255.0 + 0.05 * System.Math.Sin(i / 9.0)).ToString(System.Globalization.CultureInfo.InvariantCulture))));

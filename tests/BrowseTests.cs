@@ -48,6 +48,27 @@ namespace Tests
         }
 
         [Fact]
+        public void RecordsNumberedZeroOrTwiceAreAllListed()
+        {
+            using (var device = new Device())
+            {
+                AppTests.OpenApp(device);
+                AppTests.Measure(device);
+                string side = device.Card(AppTests.Data + "BIN001/FRUIT001/SIDE001/");
+                File.Copy(side + "M_001.f750dat", side + "M_000.f750dat");
+                File.Copy(side + "M_001.f750dat", side + "M_01.f750dat");
+
+                device.Press("r", "UI.Menus.MainMenu");
+                device.Choose("Browse Measurements");
+                device.Press("rrr");
+                string[] items = device.Get<string[]>(() => Harness.MenuItems());
+                Assert.Equal(5, items.Length);
+                Assert.EndsWith("M_001.F750DAT", items[3]);
+                Assert.EndsWith("M_000.F750DAT", items[4]);
+            }
+        }
+
+        [Fact]
         public void ALotEnteredInMeasurementOptionsTakesTheNextMeasurement()
         {
             using (var device = new Device())

@@ -34,8 +34,9 @@ namespace Tests
         [Fact]
         public void AWirelessNetworkIsJoinedWithTheRightKeyOnly()
         {
-            // The key prompt starts from the last key kept, "abc" on a new device.
-            using (var device = new Device("wifi_networks=Orchard:abc:-55;Packhouse:xyz:-70"))
+            // The key prompt starts from the last key kept, "abc" on a new device. A name of 11
+            // characters is listed too.
+            using (var device = new Device("wifi_networks=Orchard:abc:-55;Packhouse:xyz:-70;EastOrchard:k:-80"))
             {
                 device.PowerOn();
                 MenuTests.OpenSetup(device);
@@ -45,7 +46,7 @@ namespace Tests
                 Assert.True(device.Get<bool>(() => Core.Hardware.Esp32.Enabled));
                 device.Choose("Networks");
                 device.Until(() => Harness.Menu() == "UI.Menus.Setup.Wifi.Networks.Menu");
-                Assert.Equal(new[] { "Orchard (-55dB)", "Packhouse (-70dB)" }, device.Get<string[]>(() => Harness.MenuItems()));
+                Assert.Equal(new[] { "Orchard (-55dB)", "Packhouse (-70dB)", "EastOrchard (-80dB)" }, device.Get<string[]>(() => Harness.MenuItems()));
 
                 device.Choose("Packhouse (-70dB)");
                 device.Press("rrrr");
@@ -131,6 +132,14 @@ namespace Tests
                 float offset = device.Get<float>(() => Core.Utils.Settings.Read("Device.Spectrometer.DACOffset", 0f, 0f, 1f));
                 Assert.InRange(offset, 0.01f, 0.99f);
                 Assert.InRange(device.Get<float>(() => MeanCount()), 29900f, 30100f);
+
+                // The C1 prompt starts from the working coefficient, 3.3, and keeps it when accepted.
+                device.Choose("Spectrometer Pixel Coefficients");
+                device.Choose("C1");
+                Assert.Equal("3.3", new string(device.Get<char[]>(() => ((Core.Screens.GenericDataInput)Core.UI.MenuController.CurrentMenu).Word)));
+                device.Press("rrrr", "UI.Menus.Setup.Advanced.Spectrometer.PixelCoefficients");
+                Assert.Equal(3.3f, device.Get<float>(() => Core.Utils.Settings.Read("Device.Spectrometer.C1", 0f, -1000f, 1000f)));
+                device.Press("l", "UI.Menus.Setup.Advanced.Spectrometer.Menu");
 
                 // A count that no offset reaches stores nothing, and the prompt stays.
                 device.Choose("Spectrometer DAC Offset");

@@ -283,10 +283,9 @@ namespace Controller
 			Environment.CurrentApp = null;
 			try
 			{
-				// CurrentApp is set to null just above, so Init throws here and is swallowed.
-				// After this, CurrentApp stays null, and the F-751 title is drawn without boot
-				// text.
-				Environment.CurrentApp.Init();
+				// No app is current at boot: Load Application picks one from the card, so
+				// CurrentApp stays null and the F-751 title is drawn without boot text.
+				if (Environment.CurrentApp != null) Environment.CurrentApp.Init();
 			}
 			catch (Exception)
 			{}
@@ -389,8 +388,8 @@ namespace Controller
 
 				float avgBatLevel = 0.0f;
 
-				// The three-sample average is computed but never used. The thresholds below use
-				// fresh single readings.
+				// The thresholds below use the three-sample average, so one noisy reading does not
+				// power the device off.
 				for (int i = 0; i < 3; i++)
 				{
 					avgBatLevel += (float)Core.Hardware.Battery.Update();
@@ -402,7 +401,7 @@ namespace Controller
 				// Below 5 the device powers off and Init returns without entering the main loop.
 				// From 5 up to below 10 only a warning is shown, and the screen is restored
 				// afterward.
-				if (Core.Hardware.Battery.Update() < 5)
+				if (avgBatLevel < 5)
 				{
 					BatteryLow.Draw(false);
 					Beeper.ErrorCode(Beeper.ERROR_BATTERY_LOW);
@@ -411,7 +410,7 @@ namespace Controller
 					PowerSwitch.Off();
 					return;
 				}
-				else if (Core.Hardware.Battery.Update() < 10)
+				else if (avgBatLevel < 10)
 				{
 					// Backs up the boot screen before the low-battery warning overwrites it, then
 					// restores it after the beep.

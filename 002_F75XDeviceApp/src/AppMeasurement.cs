@@ -151,11 +151,10 @@ namespace F75XDeviceApp
             foreach (string pred in PredictionNames) 
             {
             	data = Encoding.UTF8.GetBytes(pred);
-            	// The string length is written as a single byte, so a UTF-8 encoding longer than
-            	// 255 bytes has its length truncated here while all of its bytes are still
-            	// written, and the record then reads back out of step.
-            	aStream.WriteByte((byte)data.Length);
-            	aStream.Write(data, 0, data.Length);
+            	// The string length is written as a single byte, so at most 255 bytes of the
+            	// UTF-8 encoding are kept and the record reads back in step.
+            	aStream.WriteByte((byte)System.Math.Min(data.Length, 255));
+            	aStream.Write(data, 0, System.Math.Min(data.Length, 255));
             }
             
             //write Prediction Values             
@@ -171,15 +170,15 @@ namespace F75XDeviceApp
                         
             //write Tags
             data = Encoding.UTF8.GetBytes(Tags);
-            // Tags and Lot are stored as a length byte followed by UTF-8 bytes, with no element
-            // count, so each is read back as exactly one string.
-            aStream.WriteByte((byte)data.Length);
-            aStream.Write(data, 0, data.Length);
+            // Tags and Lot are stored as a length byte followed by at most 255 UTF-8 bytes, with
+            // no element count, so each is read back as exactly one string.
+            aStream.WriteByte((byte)System.Math.Min(data.Length, 255));
+            aStream.Write(data, 0, System.Math.Min(data.Length, 255));
 
             //write Lot
             data = Encoding.UTF8.GetBytes(Lot);
-            aStream.WriteByte((byte)data.Length);
-            aStream.Write(data, 0, data.Length);
+            aStream.WriteByte((byte)System.Math.Min(data.Length, 255));
+            aStream.Write(data, 0, System.Math.Min(data.Length, 255));
 
             //write User Defined Values
             data = BitUtils.GetBytes(UserDefinedValues.Length);
@@ -188,8 +187,8 @@ namespace F75XDeviceApp
             foreach (string userDef in UserDefinedValues) 
             {
             	data = Encoding.UTF8.GetBytes(userDef);
-            	aStream.WriteByte((byte)data.Length);
-            	aStream.Write(data, 0, data.Length);
+            	aStream.WriteByte((byte)System.Math.Min(data.Length, 255));
+            	aStream.Write(data, 0, System.Math.Min(data.Length, 255));
             }
 
             // write location
@@ -220,8 +219,9 @@ namespace F75XDeviceApp
 
             //read data into a buffer for faster access
             buffer = new byte[aStream.Length - aStream.Position];
-            aStream.Read(buffer, 0, buffer.Length);
-            int ptr = 0;
+            int ptr = 0, read;
+            while (ptr < buffer.Length && (read = aStream.Read(buffer, ptr, buffer.Length - ptr)) > 0) ptr += read;
+            ptr = 0;
 
             //read the WavelengthInterpolation coefficients
             WavelengthInterpolationC0 = BitUtils.ToFloat(buffer, ref ptr);

@@ -73,14 +73,14 @@ namespace F75XDeviceApp
             string lotName = System.IO.Path.GetFileName(aFullLotPath);
             string measurementsInLot = ls.RecordCount.ToString();
 
+            parentLot = FontUtils.AddEllipseToEndOfString(FontUtils.FontSize.Small, parentLot, 380);
+            lotName = FontUtils.AddEllipseToEndOfString(FontUtils.FontSize.Large, lotName, 380);
+
             ///////////////////
             // labels
             LargeFont.DrawString(lotName, 5, 20, invert);
             SmallFont.DrawString(parentLot, 7, 5, invert);
             TinyFont.DrawString(ls.RecordCount.ToString() + " Measurements in lot", 10, 85, invert);
-
-            parentLot = FontUtils.AddEllipseToEndOfString(FontUtils.FontSize.Small, parentLot, 380);
-            lotName = FontUtils.AddEllipseToEndOfString(FontUtils.FontSize.Large, lotName, 380);
             
             // one or two predictions
             if (Models.Length <= 2)

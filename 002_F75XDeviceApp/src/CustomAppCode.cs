@@ -554,8 +554,8 @@ namespace F75XDeviceApp
 
             // After 5 readings without settling, auto-repeat stops and the user must remove the
             // side (Left key) or change bins.
-            if ((sideA_Count == maximumSideMeasurements && !sideADone) ||
-                (sideB_Count == maximumSideMeasurements && !sideBDone))
+            if ((sideA_Count >= maximumSideMeasurements && !sideADone) ||
+                (sideB_Count >= maximumSideMeasurements && !sideBDone))
             {
                 RepeatMeasurement = false;
 
@@ -580,7 +580,7 @@ namespace F75XDeviceApp
                     // with the limit at 1.0.
                     if (total_Variance > (minimumSideVariance * 0.75f))
                     {
-                        SmallFont.DrawString("HIGH VARIANCE", 197, 135, false);
+                        SmallFont.DrawString("HIGH VARIANCE", 197, 135, true);
                     }
                 }
             }

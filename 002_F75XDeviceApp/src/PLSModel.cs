@@ -78,8 +78,7 @@ namespace F75XDeviceApp
                 int labWL = Array.IndexOf(SpectraUtils.InterpolatedWavelengths, Wavelengths[i]);
                 if (labWL > -1)
                 {
-                	// note we're adding 50% to the final output
-                    Spectra[i] = (sensorSpectra[labWL] * 1.50f);
+                    Spectra[i] = sensorSpectra[labWL];
                 }
             }
 
@@ -357,6 +356,7 @@ namespace F75XDeviceApp
 
         public virtual void LoadTraningSetStats()
         {
+            StreamReader tsw = null;
             try
             {
             	// alloc memory
@@ -377,7 +377,7 @@ namespace F75XDeviceApp
             	
                 if (File.Exists(TrainingDataStatsFile))
                 {
-                    StreamReader tsw = new StreamReader(File.OpenRead(TrainingDataStatsFile));
+                    tsw = new StreamReader(File.OpenRead(TrainingDataStatsFile));
                     string line = null;
                     
                     int rowIndex = 0;
@@ -405,6 +405,7 @@ namespace F75XDeviceApp
             }
             catch (Exception e)
             {
+                if (tsw != null) tsw.Close();
                 throw new Exception("Error loading training set stats", e);
             }
         }

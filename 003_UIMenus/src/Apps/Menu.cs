@@ -33,9 +33,9 @@ namespace UI.Menus.Apps
             CurrentSelectedItem = (DefaultPage * 8) + DefaultVisibleItem;
 
             allItems = Environment.Apps;
-            // Preselects the currently loaded app; IndexOf returns -1 when none is loaded or it is
-            // not in the list, so Max falls back to the first item.
-            CurrentSelectedVisibleItem = System.Math.Max(System.Array.IndexOf(allItems, Environment.CurrentAppFilename) + 1, 1);
+            // Preselects the currently loaded app, on its page; IndexOf returns -1 when none is
+            // loaded or it is not in the list, so Max falls back to the first item.
+            CurrentSelectedItem = System.Math.Max(System.Array.IndexOf(allItems, Environment.CurrentAppFilename) + 1, 1);
         }
         #endregion
 

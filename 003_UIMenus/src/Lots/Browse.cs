@@ -51,7 +51,7 @@ namespace UI.Menus.Lots
 
             FastSort.FastQuickSort(ref folders, true);
 
-            // Holds at most 999 measurement indexes; zero marks the end of the used entries.
+            // Holds at most 999 measurement indexes; count says how many are used.
             ushort[] measurementIndexes = new ushort[999];
             int count = 0;
 
@@ -76,15 +76,14 @@ namespace UI.Menus.Lots
             int j;
             for (j = 0; j < files.Length; j++)
             {
-                // The position is the count of indexes larger than this one, which sorts in
-                // descending order; for 3, 7 and 5 the files land as 7, 5, 3.
+                // The position is the count of indexes larger than this one, or equal and found
+                // earlier, which sorts in descending order; for 3, 7 and 5 the files land as 7, 5, 3.
                 ushort pos = 0;
                 ushort curValue = measurementIndexes[j];
                 int l;
-                for (l = 0 ; l < measurementIndexes.Length ; l ++)
+                for (l = 0 ; l < count ; l ++)
                 {
-                    if (measurementIndexes[l] == 0) break;
-                    if (curValue < measurementIndexes[l])
+                    if (curValue < measurementIndexes[l] || (curValue == measurementIndexes[l] && l < j))
                         pos++;
                 }
                 // Names are rebuilt from the index, so a file found as "m_12.f750dat" is listed as

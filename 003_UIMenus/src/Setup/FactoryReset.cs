@@ -91,11 +91,10 @@ namespace UI.Menus.Setup
                                 }
                                 else
                                 {
-                                    // Unknown keys are gathered into comma-separated lists; keys
-                                    // or values that contain commas would be split apart when
-                                    // these lists are split.
-                                    extraKeys += ",";
-                                    extraValues += ",";
+                                    // Unknown keys are gathered into tab-separated lists; a tab
+                                    // cannot stand inside a key or value, as lines split on it.
+                                    extraKeys += "\t";
+                                    extraValues += "\t";
 
                                     extraKeys += splitLine[0];
                                     extraValues += splitLine[1];
@@ -103,10 +102,10 @@ namespace UI.Menus.Setup
                             }
                         }
 
-                        // Because every extra entry adds a leading comma, the split gives one
-                        // empty first element, so an empty key and value are appended as well.
-                        var extraKeysSplit = extraKeys.Split(',');
-                        var extraValuesSplit = extraValues.Split(',');
+                        // Every extra entry adds a leading tab, which is dropped before the
+                        // split; with no extra entries nothing is appended.
+                        var extraKeysSplit = extraKeys.Length == 0 ? new string[0] : extraKeys.Substring(1).Split('\t');
+                        var extraValuesSplit = extraValues.Length == 0 ? new string[0] : extraValues.Substring(1).Split('\t');
 
                         var newKeys = new string[Core.Utils.Settings.Keys.Length + (extraKeysSplit.Length)];
                         var newValues = new string[Core.Utils.Settings.Keys.Length + (extraKeysSplit.Length)];
@@ -128,8 +127,13 @@ namespace UI.Menus.Setup
                     }
                     catch
                     {
-                        // After an error, whatever was read so far is still saved below.
+                        // After an error the settings stored before are loaded back and nothing is
+                        // saved.
                         GenericMessage.DrawCentered("Error importing settings!", true);
+                        Core.Utils.Settings.Load();
+                        MenuController.Setup(new UI.Menus.Setup.Advanced.Menu());
+                        MenuController.Draw();
+                        return;
                     }
 
                     // The save, load, apply and save-again sequence commits the imported values

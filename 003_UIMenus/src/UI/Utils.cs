@@ -160,9 +160,8 @@ namespace UI
             // keeping the prompt open.
             try //output from text will be a long
             {
-                // The cast to int is unchecked, so a long beyond int range wraps before the range
-                // check.
-                val = (int)((long)value);
+                // A long beyond int range throws here and is rejected.
+                val = checked((int)((long)value));
             }
             catch (Exception)
             {
@@ -190,7 +189,7 @@ namespace UI
             var tpv = new TextPromptValue(onValueChanged);
             tpv.Type = TextPromptValueType.Integer;
 
-            string alphabet = "0123456789";
+            string alphabet = aMinVal < 0 ? "-0123456789" : "0123456789";
 
             var tpd = new GenericTextInput(alphabet.ToCharArray(), aPrompt, aCurrentValue.ToString().ToCharArray(), tpv, null, null);
 
@@ -308,9 +307,10 @@ namespace UI
         public static void DrawSpectra(int aXScalar, int aXOffset, int aDataFirstPixel, int aDataLastPixel, float[] aData, float aDataMinValue, float aDataMaxValue, int aGraphHeight, int aGraphY, Drawing.PixelColor aColor)
         {
             int x, y;
-            // When every sample is equal the range is zero and the divide gives infinity or NaN,
-            // so the points drop outside the on-screen check.
+            // When every sample is equal the range is zero; a range of 1 then draws them on the
+            // graph's bottom line.
             var range = aDataMaxValue - aDataMinValue;
+            if (range == 0) range = 1;
 
             try
             {

@@ -122,13 +122,15 @@ namespace Core.Hardware
 
         /// <summary>
         /// Moves the lines from aFirstLine down to aBottomMargin lines above the bottom up by
-        /// aLines; the lines left at the bottom keep their old contents.
+        /// aLines, or down when aLines is negative; the lines left behind keep their old contents.
         /// </summary>
         public static void ShiftBufferBlock(ref byte[] aBuffer, int aFirstLine, int aLines, int aBottomMargin)
         {
-            for (int y = aFirstLine; y < HEIGHT - aBottomMargin; y++)
+            for (int n = aFirstLine; n < HEIGHT - aBottomMargin; n++)
             {
-                if (y - aLines >= 0)
+                // Moving down starts at the bottom, so no line is overwritten before it is copied.
+                int y = aLines < 0 ? HEIGHT - aBottomMargin - 1 - (n - aFirstLine) : n;
+                if (y - aLines >= 0 && y - aLines < HEIGHT)
                     System.Array.Copy(aBuffer, GetScreenBufferIndex(1, y), aBuffer, GetScreenBufferIndex(1, y - aLines), 50);
             }
         }

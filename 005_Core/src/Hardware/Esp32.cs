@@ -211,7 +211,7 @@ namespace Core.Hardware
 				{
 					while (SerialPort.BytesToRead > 0)
 					{
-						int bytesRead = this.SerialPort.Read(dataReadBuffer, 0, SerialPort.BytesToRead);
+						int bytesRead = this.SerialPort.Read(dataReadBuffer, 0, System.Math.Min(SerialPort.BytesToRead, dataReadBuffer.Length));
 
 						if (bytesRead > 0)
 						{
@@ -426,7 +426,7 @@ namespace Core.Hardware
 							int ssidStart = results[i].IndexOf('"') + 1;
 							int ssidEnd = results[i].IndexOf('"', ssidStart);
 
-							if(ssidEnd - ssidStart != ssidStart)
+							if(ssidEnd > ssidStart)
 							{
 								string ssidData = results[i].Substring(ssidStart, ssidEnd - ssidStart);
 								if (ssidData.Length > 0)
@@ -497,9 +497,9 @@ namespace Core.Hardware
 					responseTotalLengthBytes = int.Parse(bytesSent);
 					// bytesLeft is the string length at which the payload is complete. For
 					// example, with the header at offset 0 as "+IPD,12:", dataStartIndex is 7 and
-					// bytesLeft is 19. The +1 used in Substring skips the ':' character.
-					dataStartIndex = dataReadString.IndexOf(bytesSent) + bytesSent.Length;
-					bytesLeft = dataStartIndex + responseTotalLengthBytes;
+					// bytesLeft is 20. The +1 used in Substring skips the ':' character.
+					dataStartIndex = dataReadString.IndexOf("+IPD," + bytesSent + ":") + 5 + bytesSent.Length;
+					bytesLeft = dataStartIndex + 1 + responseTotalLengthBytes;
 					break;
 				}
 
@@ -521,6 +521,10 @@ namespace Core.Hardware
 				if ((System.DateTime.Now.Ticks - StartTime) / System.TimeSpan.TicksPerMillisecond > defaultWatchdogTimeout)
 					Watchdog.Reset();
 			}
+
+			// No header before the timeout: nothing was received.
+			if (bytesLeft == 0)
+				return "";
 
 			if (aTimeoutMS == -1)
 			{

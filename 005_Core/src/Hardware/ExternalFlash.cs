@@ -65,8 +65,8 @@ namespace Core.Hardware
             if (spiConfig == null)
             {
                 // Chip select FLASH_CS is active low with 25 setup and 0 hold. The clock idles
-                // high, data is sampled on the rising edge, and it runs at 32000 kHz on SPI1.
-                spiConfig = new SPI.Configuration(MCU.Pins.FLASH_CS, false, 25, 0, true, true, 32000, SPI.SPI_module.SPI1, Cpu.Pin.GPIO_NONE, false, 0, 0);
+                // high, data is sampled on the rising edge, and it runs at aSpeed kHz on SPI1.
+                spiConfig = new SPI.Configuration(MCU.Pins.FLASH_CS, false, 25, 0, true, true, aSpeed, SPI.SPI_module.SPI1, Cpu.Pin.GPIO_NONE, false, 0, 0);
             }
             // The SPI object is shared with other devices, so the configuration is swapped only
             // when it differs.
@@ -125,6 +125,7 @@ namespace Core.Hardware
             // All six reply bytes must match 01 02 20 4D 00 80; any mismatch returns false.
             if (rsp[0] != 0x01 || rsp[1] != 0x02 || rsp[2] != 0x20 || rsp[3] != 0x4D || rsp[4] != 0x00 || rsp[5] != 0x80)
             {
+                DeinitCommand();
                 return false;
             }
 
@@ -352,7 +353,7 @@ namespace Core.Hardware
             
             if(aInit)
             {
-                writeEnabledPin.Write(false);
+                writeEnabledPin.Write(true);
                 Environment.SPI.Write(new byte[] { CMD_WRITE_ENABLED });
                 WaitUntilReady();
             }
@@ -402,7 +403,8 @@ namespace Core.Hardware
 
             if (aDeinit)
             {
-                writeEnabledPin.Write(true);
+                writeEnabledPin.Write(false);
+                DeinitCommand();
             }
             
             // Thrown only after the pin is set, so a retry starts with the pin in the same state.

@@ -169,7 +169,7 @@ namespace Core.Hardware
 
 				for (int i = bufferIndex; i < (bufferIndex + length) ; i++)
 				{
-					AddressSpace.Write(address + (uint)i, buffer, i, 1);
+					AddressSpace.Write(address + (uint)(i - bufferIndex), buffer, i, 1);
 				}
 			
 				CR.Write(CR.Read() & ~FLASH_CR_PG);
@@ -190,12 +190,12 @@ namespace Core.Hardware
 
 
 		/// <summary>
-		/// Erases only sector 7; the loop runs exactly once. It waits on BSY, polling every 10 ms,
-		/// before relocking.
+		/// Erases only sector 10, the 128 KB at the storage base; the loop runs exactly once. It
+		/// waits on BSY, polling every 10 ms, before relocking.
 		/// </summary>
 		public static void EraseSectors()
 		{
-			for (byte sector = 7; sector < 8 ; sector++)
+			for (byte sector = 10; sector < 11 ; sector++)
 			{
 				UnlockFlash();
 

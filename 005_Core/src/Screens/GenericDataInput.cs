@@ -211,7 +211,7 @@ namespace Core.Screens
                     System.Threading.Thread.Sleep(150);
                     isFirstTime = false;
                 }
-                else if ((aKeyCode != KeyPad.KeyCode.Right) && (aKeyCode != KeyPad.KeyCode.Right))
+                else if ((aKeyCode != KeyPad.KeyCode.Right) && (aKeyCode != KeyPad.KeyCode.Left))
                 {
                     System.Threading.Thread.Sleep(50);
                 }

@@ -94,7 +94,7 @@ namespace Core.Screens
 
         public static void DrawCentered(bool aUpdateScreen, string aText)
         {
-            DrawCentered(aUpdateScreen, aText, aUpdateScreen, Common.PRESS_RIGHT_TO_CONTINUE); // call down below
+            DrawCentered(aUpdateScreen, aText, false, Common.PRESS_RIGHT_TO_CONTINUE); // call down below
         }
 
         public static void DrawCentered(string aText, bool aWaitForKeypress)

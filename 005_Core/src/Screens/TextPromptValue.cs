@@ -21,7 +21,7 @@ namespace Core.Screens
         /// </summary>
         public bool Update(object value)
         {
-            return (bool)this.HandleValueChange.Method.Invoke(HandleValueChange, new object[] { value });
+            return (bool)this.HandleValueChange.Method.Invoke(HandleValueChange.Target, new object[] { value });
         }
     }
 }

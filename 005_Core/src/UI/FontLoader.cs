@@ -81,6 +81,7 @@ namespace Core.UI {
                 // wide; e.g. 758 records give 0.5 pixel per record.
                 float progressStep = 379f / ((float)count);
                 int progressCounter = 0;
+                bool loaded = true;
                 for (ushort index = 0; index < count; index++) {
                     try {
                         // Redraws the bar only every 15 records because display updates are slow
@@ -123,10 +124,12 @@ namespace Core.UI {
                             }
                         }
                     } catch {
+                        loaded = false;
                     }
                 }
                 stream.Close();
-                File.Delete(Environment.RootFolder + "Languages.dat");
+                // A record that failed keeps the file, so the next start loads the fonts again.
+                if (loaded) File.Delete(Environment.RootFolder + "Languages.dat");
             }
         }
     }

@@ -19,9 +19,10 @@ namespace Core.UI
         {
             // A default missing from the list gives IndexOf -1, which Math.Max turns into item 1.
             CurrentSelectedItem = Math.Max(1, Array.IndexOf(aMenuItems, aDefaultSelection) + 1);
-            // Page and visible row assume 8 rows per page; e.g. item 10 gives page 1, row 2.
-            CurrentPage = CurrentSelectedItem / 8; // 8 is hard coded since Medium and Large fonts don't work with this
-            CurrentSelectedVisibleItem = ((CurrentSelectedItem % 8));
+            // Page and visible row assume 8 rows per page; e.g. item 10 gives page 1, row 2, and
+            // item 8 page 0, row 8.
+            CurrentPage = (CurrentSelectedItem - 1) / 8; // 8 is hard coded since Medium and Large fonts don't work with this
+            CurrentSelectedVisibleItem = ((CurrentSelectedItem - 1) % 8) + 1;
             hasSetVisibleItems = false;
             allItems = aMenuItems;
         }

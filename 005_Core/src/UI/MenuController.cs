@@ -92,7 +92,7 @@ namespace Core.UI
                 if (Render)
                 {
                     Hardware.Display.ShiftBufferBlock(ref Hardware.Display.Buffer, fontHeight, fontHeight, 0);
-                    for (int i = Hardware.Display.Height - fontHeight + offsetY; i < Hardware.Display.Height; i++)
+                    for (int i = offsetY + lastVisibleRow; i < Hardware.Display.Height; i++)
                     {
                         for (int j = 0; j < 50; j++)
                         {
@@ -100,7 +100,7 @@ namespace Core.UI
                         }
                     }
 
-                    Utils.SmallFont.DrawString(ref Hardware.Display.Buffer, CurrentMenu.MenuItems()[CurrentMenuItem - 1], 10, lastVisibleRow);
+                    Utils.SmallFont.DrawString(ref Hardware.Display.Buffer, CurrentMenu.MenuItems()[CurrentMenuItem - 1], 10, offsetY + lastVisibleRow);
                     InvertScreenRow(currentVisibleItem);
                 }
             }
@@ -132,15 +132,16 @@ namespace Core.UI
                 firstVisibleRow -= 1;
                 if (Render)
                 {
-                    Hardware.Display.ShiftBufferBlock(ref Hardware.Display.Buffer, fontHeight, fontHeight, 0);
-                    for (int i = Hardware.Display.Height - fontHeight; i < Hardware.Display.Height; i++)
+                    // The rows move down by one and the top row is cleared for the new item.
+                    Hardware.Display.ShiftBufferBlock(ref Hardware.Display.Buffer, 0, -fontHeight, fontHeight);
+                    for (int i = offsetY - 1; i < offsetY + fontHeight - 1; i++)
                     {
                         for (int j = 0; j < 50; j++)
                         {
                             Hardware.Display.Buffer[Hardware.Display.GetScreenBufferIndex(j + 1, i)] = 0xFF;
                         }
                     }
-                    Utils.SmallFont.DrawString(ref Hardware.Display.Buffer, CurrentMenu.MenuItems()[CurrentMenuItem - 1], 10, 0);
+                    Utils.SmallFont.DrawString(ref Hardware.Display.Buffer, CurrentMenu.MenuItems()[CurrentMenuItem - 1], 10, offsetY);
                     InvertScreenRow(currentVisibleItem);
                 }
             }

@@ -117,14 +117,14 @@ namespace Core.Utils {
         private static long lastBatteryCheck = 0;
         /// <summary>
         /// When aUpdateBattery is set, Battery.Update runs if no check is recorded or more than one
-        /// whole minute has passed; otherwise the cached Capacity is used. lastBatteryCheck is
-        /// never assigned here, so it stays 0.
+        /// whole minute has passed; otherwise the cached Capacity is used.
         /// </summary>
         public static void DrawBattery(bool aUpdateBattery) {
             double Percentage;
             if (aUpdateBattery) {
                 if (lastBatteryCheck == 0 || (DateTime.Now.Ticks - lastBatteryCheck) / TimeSpan.TicksPerMinute > 1) {
                     Percentage = Battery.Update();
+                    lastBatteryCheck = DateTime.Now.Ticks;
                 } else {
                     Percentage = Battery.Capacity;
                 }

@@ -56,6 +56,7 @@ namespace Core.Utils {
                 }
                 ExternalFlash.ReadPageFastDeinit();
             } catch {
+                ExternalFlash.ReadPageFastDeinit();
             }   
         }
         
@@ -88,8 +89,8 @@ namespace Core.Utils {
                 return aString;
             }
             string aResult = "";
-            aResult = "..." + aString.Substring(0, aString.Length - 1);
-            int i = 0;
+            aResult = "..." + aString.Substring(1);
+            int i = 2;
             while (MeasureString(aFontSize, aResult) > aMaxLength) {
                 aResult = "..." + aString.Substring(i, aString.Length - i);
                 i+=1;
@@ -145,7 +146,7 @@ namespace Core.Utils {
                 // calculate address of font header. default offset + (character * 1024)
                 ExternalFlash.ReadPage(offset + fontDataOffset);
                 return new int[] {
-                ExternalFlash.ReadPageBuffer[0] + 1,
+                ExternalFlash.ReadPageBuffer[0],
                 ExternalFlash.ReadPageBuffer[1]
                 }; //width,height
             }
@@ -197,9 +198,9 @@ namespace Core.Utils {
                 Array.Copy(ExternalFlash.ReadPageBuffer, 0, aHeader, 0, 66);
             }
 
-            // The division is integer, so Round has no effect; bytes = (w * h + 6) / 8, e.g. 10x12
+            // The division is integer, so Round has no effect; bytes = (w * h + 7) / 8, e.g. 10x12
             // gives 15.
-            int byteLength = (int)System.Math.Round((double)((aHeader[1] * aHeader[0] + 6) / 8));
+            int byteLength = (int)System.Math.Round((double)((aHeader[1] * aHeader[0] + 7) / 8));
 
             if (aFontSize == FontSize.Large) {
                 if (byteLength > 794) {

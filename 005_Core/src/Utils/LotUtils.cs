@@ -148,9 +148,7 @@ namespace Core.Utils
             if (File.Exists(filename))
                 return BitUtils.ToUShort(File.ReadAllBytes(filename));
 
-            // The extension and the subfolder flag are fixed here, so aExtension and aSubFolders
-            // have no effect.
-            uint count = (uint)FileUtils.CountFiles(fullPath, ".f750dat", true);
+            uint count = (uint)FileUtils.CountFiles(fullPath, aExtension, aSubFolders);
             File.WriteAllBytes(filename, BitUtils.GetBytes(count));
             return (int)count;
         }
@@ -613,7 +611,9 @@ namespace Core.Utils
                 }
                 fs.Close();
             }
-            if (aRecusive)
+            // A stats file already counts its whole subtree (AddStats updates every ancestor), so
+            // the subfolders are added only where this folder has none.
+            if (aRecusive && !r.Exists)
             {
                 string[] folders = Directory.GetDirectories(aFullLotPath);
                 for (int i = 0; i < folders.Length; i++)

@@ -154,9 +154,9 @@ namespace Core.Utils
             page[index] = (byte)Language;
             index++;
 
-            // Stored as hundredths in a ushort, e.g. 0.5 gives 50. Load divides by 100, so only
-            // two decimals survive.
-            b = BitUtils.GetBytes((ushort)(LampAutomaticGain * 100));
+            // Stored as hundredths in a ushort, rounded, e.g. 0.5 gives 50. Load divides by 100, so
+            // only two decimals survive.
+            b = BitUtils.GetBytes((ushort)(LampAutomaticGain * 100 + 0.5));
             System.Array.Copy(b, 0, page, index, b.Length);
             index += b.Length;
 
@@ -165,7 +165,7 @@ namespace Core.Utils
             index += b.Length;
 
             // Stored as ten-thousandths, e.g. 0.4 gives 4000. Load divides by 10000.
-            b = BitUtils.GetBytes((ushort)(OldSpectrometerOffset * 10000));
+            b = BitUtils.GetBytes((ushort)(OldSpectrometerOffset * 10000 + 0.5));
             System.Array.Copy(b, 0, page, index, b.Length);
             index += b.Length;
 
@@ -182,17 +182,16 @@ namespace Core.Utils
             page[index] = DefaultLampState;
             index++;
 
-            // The prefix is the character count, which equals the UTF-8 byte count only for ASCII
-            // text. The serial number and network fields further down use the encoded byte count
-            // instead.
-            b = BitUtils.GetBytes(RecordPrefix.Length);
+            // The prefix is the UTF-8 byte count, as for the serial number and network fields
+            // further down.
+            b = BitUtils.GetBytes(System.Text.Encoding.UTF8.GetBytes(RecordPrefix).Length);
             System.Array.Copy(b, 0, page, index, b.Length);
             index += b.Length;
             b = System.Text.Encoding.UTF8.GetBytes(RecordPrefix);
             System.Array.Copy(b, 0, page, index, b.Length);
             index += b.Length;
 
-            b = BitUtils.GetBytes(Model.Length);
+            b = BitUtils.GetBytes(System.Text.Encoding.UTF8.GetBytes(Model).Length);
             System.Array.Copy(b, 0, page, index, b.Length);
             index += b.Length;
             b = System.Text.Encoding.UTF8.GetBytes(Model);
@@ -279,7 +278,7 @@ namespace Core.Utils
             System.Array.Copy(b, 0, page, index, b.Length);
             index += b.Length;
 
-            b = BitUtils.GetBytes(RecordPrefixes.Length);
+            b = BitUtils.GetBytes(System.Text.Encoding.UTF8.GetBytes(RecordPrefixes).Length);
             System.Array.Copy(b, 0, page, index, b.Length);
             index += b.Length;
             b = System.Text.Encoding.UTF8.GetBytes(RecordPrefixes);
@@ -648,12 +647,12 @@ namespace Core.Utils
                         if (AutoIntTimeShutterOpenMaximum > 30000 || AutoIntTimeShutterOpenMaximum < 0)
                             AutoIntTimeShutterOpenMaximum = 30000;
 
-                        // Stored timeouts of 0..9 become 10, and 10..59 become 60. Values of 60
-                        // and above are kept.
+                        // Stored timeouts are kept within 10..60: 0..9 become 10, and above 60
+                        // become 60.
                         LampTimeout = BitUtils.ToUShort(page, ref index);
                         if (LampTimeout < 10)
                             LampTimeout = 10;
-                        else if (LampTimeout < 60)
+                        else if (LampTimeout > 60)
                             LampTimeout = 60;
 
                         TempAdjustedmentCoefficientA = BitUtils.ToFloat(page, ref index);

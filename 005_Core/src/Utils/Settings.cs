@@ -64,11 +64,9 @@ namespace Core.Utils
                         {
                             double d = 0.0d;
 
-                            // A value that fails to parse leaves d at 0, so the result becomes 0
-                            // rather than aDefaultValue.
-                            double.TryParse(s, out d);
-
-                            value = (float)d;
+                            // A value that fails to parse leaves aDefaultValue.
+                            if (double.TryParse(s, out d))
+                                value = (float)d;
                         }
 
                         b = null;
@@ -259,7 +257,7 @@ namespace Core.Utils
             {
                 s += (aValues[i] ? "true" : "false");
 
-                if (i != aValues.Length)
+                if (i != aValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -276,7 +274,7 @@ namespace Core.Utils
             {
                 s += aValues[i].ToString();
 
-                if (i != aValues.Length)
+                if (i != aValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -293,7 +291,7 @@ namespace Core.Utils
             {
                 s += aValues[i];
 
-                if (i != aValues.Length)
+                if (i != aValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -311,7 +309,7 @@ namespace Core.Utils
             {
                 s += (aValues[i] ? "true" : "false");
 
-                if (i != aValues.Length)
+                if (i != aValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -328,7 +326,7 @@ namespace Core.Utils
             {
                 s += aValues[i].ToString();
 
-                if (i != aValues.Length)
+                if (i != aValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -345,7 +343,7 @@ namespace Core.Utils
             {
                 s += aValues[i];
 
-                if (i != aValues.Length)
+                if (i != aValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -363,7 +361,7 @@ namespace Core.Utils
             {
                 s += (aDefaultValues[j] ? "true" : "false");
 
-                if (j != aDefaultValues.Length)
+                if (j != aDefaultValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -401,7 +399,7 @@ namespace Core.Utils
             {
                 s += aDefaultValues[i].ToString();
 
-                if (i != aDefaultValues.Length)
+                if (i != aDefaultValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -437,7 +435,7 @@ namespace Core.Utils
             {
                 s += aDefaultValues[i];
 
-                if (i != aDefaultValues.Length)
+                if (i != aDefaultValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -465,7 +463,7 @@ namespace Core.Utils
             {
                 s += (aDefaultValues[j] ? "true" : "false");
 
-                if (j != aDefaultValues.Length)
+                if (j != aDefaultValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -473,9 +471,7 @@ namespace Core.Utils
 
             try
             {
-                // At most 32 characters are read, so a long list is cut and its last entries fall
-                // away.
-                string t = Read(aKey, s, 32);
+                string t = Read(aKey, s, 256);
 
                 string[] a = t.Trim().Split(new char[] { '\t' });
 
@@ -503,7 +499,7 @@ namespace Core.Utils
             {
                 s += aDefaultValues[i].ToString();
 
-                if (i != aDefaultValues.Length)
+                if (i != aDefaultValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -538,7 +534,7 @@ namespace Core.Utils
             {
                 s += aDefaultValues[i];
 
-                if (i != aDefaultValues.Length)
+                if (i != aDefaultValues.Length - 1)
                 {
                     s += "\t";
                 }
@@ -872,8 +868,8 @@ namespace Core.Utils
                         Keys[4] = "Device.GPS.Enabled";
                         Keys[5] = "Device.Backlight.Intensity";
                         Keys[6] = "Device.Keypad.Sounds";
-                        Keys[7] = "Device.Notifications.Sounds";
-                        Keys[8] = "UI.Language";
+                        Keys[7] = "Device.Notifications.SoundsEnabled";
+                        Keys[8] = "Device.Language";
 
                         Keys[9] = "Device.Spectrometer.C0";
                         Keys[10] = "Device.Spectrometer.C1";
@@ -903,7 +899,7 @@ namespace Core.Utils
                         Values[4] = OldSettings.OldGPSEnabled ? "true" : "false";
                         Values[5] = OldSettings.OldBacklightIntensity.ToString();
                         Values[6] = OldSettings.OldKeypadSounds.ToString();
-                        Values[7] = OldSettings.OldNotificationSounds.ToString();
+                        Values[7] = OldSettings.OldNotificationSounds > 0 ? "true" : "false";
                         Values[8] = ((byte)OldSettings.Language).ToString();
 
                         Values[9] = OldSettings.OldC0String;
@@ -917,8 +913,8 @@ namespace Core.Utils
                         // Migrated settings always come out with wifi enabled, whatever the older
                         // layout held.
                         Values[16] = bool.TrueString.ToLower();
-                        Values[17] = OldSettings.OldNetworkKey;
-                        Values[18] = OldSettings.OldNetworkSSID;
+                        Values[17] = OldSettings.OldNetworkSSID;
+                        Values[18] = OldSettings.OldNetworkKey;
 
                         Values[19] = OldSettings.OldBatteryTemperatureAdjustmentEnabled ? "true" : "false";
                         Values[20] = StringUtils.Format(OldSettings.OldFirstSensorTempCorrection, 5);

@@ -32,23 +32,22 @@ namespace Common {
       // don't bother to delimit - term is always the same size - and type is self-indicating
       aStream.Write(AppID.ToByteArray(), 0, 16);
       aBytes = System.Text.Encoding.UTF8.GetBytes(FirmwareVersion);
-      // The length prefix is one byte, so it only represents 0 to 255; a longer UTF-8 encoding
-      // gets a truncated prefix while all its bytes are still written, which desynchronizes every
-      // later field.
-      aStream.WriteByte((byte)aBytes.Length);
-      aStream.Write(aBytes, 0, aBytes.Length);
+      // The length prefix is one byte, so at most 255 bytes of each UTF-8 encoding are written
+      // and every later field stays in step.
+      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
+      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
       aBytes = System.Text.Encoding.UTF8.GetBytes(DeviceID);
-      aStream.WriteByte((byte)aBytes.Length);
-      aStream.Write(aBytes, 0, aBytes.Length);
+      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
+      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
       aBytes = System.Text.Encoding.UTF8.GetBytes(AppName);
-      aStream.WriteByte((byte)aBytes.Length);
-      aStream.Write(aBytes, 0, aBytes.Length);
+      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
+      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
       aBytes = System.Text.Encoding.UTF8.GetBytes(Lot);
-      aStream.WriteByte((byte)aBytes.Length);
-      aStream.Write(aBytes, 0, aBytes.Length);
+      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
+      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
       aBytes = System.Text.Encoding.UTF8.GetBytes(Tags);
-      aStream.WriteByte((byte)aBytes.Length);
-      aStream.Write(aBytes, 0, aBytes.Length);
+      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
+      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
       // BitConverter uses the machine's byte order, so reader and writer must share endianness.
       aBytes = System.BitConverter.GetBytes(PCBTemperature);
       aStream.Write(aBytes, 0, aBytes.Length);

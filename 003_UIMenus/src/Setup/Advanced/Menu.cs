@@ -31,10 +31,11 @@ namespace UI.Menus.Setup.Advanced
             CurrentSelectedItem = (DefaultPage * 8) + DefaultVisibleItem;
             SetMenuItems();
             // The list shrinks by one when the settings file is removed, so a remembered position
-            // past the end falls back to slot 1.
+            // past the end falls back to the first item.
             if ((CurrentPage * 8) + CurrentSelectedVisibleItem > allItems.Length)
             {
                 CurrentSelectedVisibleItem = 1;
+                CurrentSelectedItem = 1;
             }
         }
 
@@ -165,34 +166,45 @@ namespace UI.Menus.Setup.Advanced
                 Beeper.On(5);
                 Drawing.ClearScreenBuffer(true);
                 Processing.Draw();
-                // The existing file is deleted first so the export replaces it rather than writing
-                // over its start.
-                string settingsFilename = "\\SD\\F75XSettings.txt";
-                if (File.Exists(settingsFilename))
+                // With no card, or a card that fails while writing, the file is closed and an
+                // error is shown instead.
+                FileStream s = null;
+                try
                 {
-                    File.Delete(settingsFilename);
-                }
-                FileStream s = File.OpenWrite(settingsFilename);
-                StreamWriter s_w = new StreamWriter(s);
+                    // The existing file is deleted first so the export replaces it rather than writing
+                    // over its start.
+                    string settingsFilename = "\\SD\\F75XSettings.txt";
+                    if (File.Exists(settingsFilename))
+                    {
+                        File.Delete(settingsFilename);
+                    }
+                    s = File.OpenWrite(settingsFilename);
+                    StreamWriter s_w = new StreamWriter(s);
 
-                // Save app settings
-                if (Core.Environment.CurrentApp != null)
+                    // Save app settings
+                    if (Core.Environment.CurrentApp != null)
+                    {
+                        // The current app writes its options into Settings first, so they are included
+                        // in the dump below.
+                        Core.Environment.CurrentApp.SaveOptions();
+                    }
+
+                    for (int i = 0; i < Core.Utils.Settings.Keys.Length; i++)
+                    {
+                        // One "key<TAB>value" line per setting, using CRLF line endings; Keys and
+                        // Values are parallel arrays.
+                        s_w.Write(Core.Utils.Settings.Keys[i] + "\t" + Core.Utils.Settings.Values[i] + "\r\n");
+                    }
+
+                    s_w.Flush();
+                    s.Close();
+                    GenericMessage.DrawCentered("Settings Exported.", true);
+                }
+                catch
                 {
-                    // The current app writes its options into Settings first, so they are included
-                    // in the dump below.
-                    Core.Environment.CurrentApp.SaveOptions();
+                    if (s != null) s.Close();
+                    GenericMessage.DrawCentered("Error exporting settings!", true);
                 }
-
-                for (int i = 0; i < Core.Utils.Settings.Keys.Length; i++)
-                {
-                    // One "key<TAB>value" line per setting, using CRLF line endings; Keys and
-                    // Values are parallel arrays.
-                    s_w.Write(Core.Utils.Settings.Keys[i] + "\t" + Core.Utils.Settings.Values[i] + "\r\n");
-                }
-
-                s_w.Flush();
-                s.Close();
-                GenericMessage.DrawCentered("Settings Exported.", true);
                 // The menu is rebuilt because the file now exists, which adds the "load from SD"
                 // entry.
                 SetMenuItems();

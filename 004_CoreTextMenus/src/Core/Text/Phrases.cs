@@ -50,9 +50,9 @@ namespace Core.Text
         /// <param name="aLanguage"></param>
         public static void Set(Language aLanguage)
         {
-            // The checks are independent ifs. Only the matching one assigns, and a value with no
-            // branch leaves Common as it was. Each call builds a fresh pack.
-            if (aLanguage == Language.ENGLISH) Common = new English();
+            // The checks are independent ifs. Only the matching one assigns, and each call builds
+            // a fresh pack. Hebrew has no text pack of its own and takes the English one.
+            if (aLanguage == Language.ENGLISH || aLanguage == Language.HEBREW) Common = new English();
             if (aLanguage == Language.PORTUGUESE) Common = new Portuguese();
             if (aLanguage == Language.CHINESE) Common = new Chinese();
             if (aLanguage == Language.SPANISH) Common = new Spanish();

@@ -10,8 +10,8 @@ namespace Core.Text.Menus.Setup.BacklightIntensity
         {
             DISABLED = "残疾人";
             LOW = "宁静的";
-            MEDIUM = "高声";
-            HIGH = "缺省";
+            MEDIUM = "中";
+            HIGH = "高";
         }
     }
 }

@@ -142,9 +142,7 @@ namespace UI.Menus.Setup.Advanced.Spectrometer
                         methodCall = new TextPromptValue.ValueChanged(UpdateC0);
                         break;
                     case 1:
-                        // The text default "3" differs from the 3.3 numeric default used when the
-                        // working value is reloaded.
-                        strValue = Core.Utils.Settings.Read("Device.Spectrometer.C" + (MenuController.CurrentMenuItem - 1), "3", 64);
+                        strValue = Core.Utils.Settings.Read("Device.Spectrometer.C" + (MenuController.CurrentMenuItem - 1), "3.3", 64);
                         methodCall = new TextPromptValue.ValueChanged(UpdateC1);
                         break;
                     case 2:

@@ -75,6 +75,8 @@ namespace UI.Menus.Setup.GPSReceiver.ViewStatus
 				}
 				catch
 				{
+					IsUpdatingGPS = false;
+					Thread.Sleep(GPSMonitorRefreshDelay);
 				}
 			}
 		}

@@ -78,13 +78,19 @@ namespace UI.Menus.Setup.Wifi.Networks
 
                 GenericMessage.DrawCentered(language.INITIALIZING_WIFI);
                 Esp32 esp = new Esp32();
-                esp.Init();
-                GenericMessage.DrawCentered(language.CONNECTING_TO + " " + NetworkToUse + "...");
-
-                returnValue = esp.Connect(NetworkToUse, strPassword);
                 // The module is connected only to test the passphrase and is always deinitialised
                 // afterwards.
-                esp.Deinit();
+                try
+                {
+                    esp.Init();
+                    GenericMessage.DrawCentered(language.CONNECTING_TO + " " + NetworkToUse + "...");
+
+                    returnValue = esp.Connect(NetworkToUse, strPassword);
+                }
+                finally
+                {
+                    esp.Deinit();
+                }
 
                 if (returnValue == true)
                 {

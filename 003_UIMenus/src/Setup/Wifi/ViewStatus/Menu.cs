@@ -70,6 +70,8 @@ namespace UI.Menus.Setup.Wifi.ViewStatus
                 }
                 catch
                 {
+                    IsUpdatingGPS = false;
+                    Thread.Sleep(GPSMonitorRefreshDelay);
                 }
             }
         }

@@ -9,9 +9,9 @@ namespace Core.Text.Menus.Setup.Advanced.FactoryReset
         public Portuguese()
             : base()
         {
-            FACTORY_RESET_COMPLETE = "Restablecer completo!";
-            CONFIRM_FACTORY_RESET_LINE_1 = "¿Le gustaría realizar un\n";
-            CONFIRM_FACTORY_RESET_LINE_2 = "restablecimiento de fábrica?";
+            FACTORY_RESET_COMPLETE = "Redefinição completa!";
+            CONFIRM_FACTORY_RESET_LINE_1 = "Gostaria de fazer uma\n";
+            CONFIRM_FACTORY_RESET_LINE_2 = "redefinição de fábrica?";
             CONFIRM_FACTORY_RESET_LINE_3 = "";
         }
     }
