@@ -283,9 +283,10 @@ namespace Controller
 			Environment.CurrentApp = null;
 			try
 			{
-				// No app is current at boot: Load Application picks one from the card, so
-				// CurrentApp stays null and the F-751 title is drawn without boot text.
-				if (Environment.CurrentApp != null) Environment.CurrentApp.Init();
+				// CurrentApp is set to null just above, so Init throws here and is swallowed.
+				// After this, CurrentApp stays null, and the F-751 title is drawn without boot
+				// text.
+				Environment.CurrentApp.Init();
 			}
 			catch (Exception)
 			{}
