@@ -150,11 +150,9 @@ namespace F75XDeviceApp
             
             foreach (string pred in PredictionNames) 
             {
-            	data = Encoding.UTF8.GetBytes(pred);
             	// The string length is written as a single byte, so at most 255 bytes of the
             	// UTF-8 encoding are kept and the record reads back in step.
-            	aStream.WriteByte((byte)System.Math.Min(data.Length, 255));
-            	aStream.Write(data, 0, System.Math.Min(data.Length, 255));
+            	WriteString(aStream, pred);
             }
             
             //write Prediction Values             
@@ -169,16 +167,12 @@ namespace F75XDeviceApp
             }
                         
             //write Tags
-            data = Encoding.UTF8.GetBytes(Tags);
             // Tags and Lot are stored as a length byte followed by at most 255 UTF-8 bytes, with
             // no element count, so each is read back as exactly one string.
-            aStream.WriteByte((byte)System.Math.Min(data.Length, 255));
-            aStream.Write(data, 0, System.Math.Min(data.Length, 255));
+            WriteString(aStream, Tags);
 
             //write Lot
-            data = Encoding.UTF8.GetBytes(Lot);
-            aStream.WriteByte((byte)System.Math.Min(data.Length, 255));
-            aStream.Write(data, 0, System.Math.Min(data.Length, 255));
+            WriteString(aStream, Lot);
 
             //write User Defined Values
             data = BitUtils.GetBytes(UserDefinedValues.Length);
@@ -186,9 +180,7 @@ namespace F75XDeviceApp
             
             foreach (string userDef in UserDefinedValues) 
             {
-            	data = Encoding.UTF8.GetBytes(userDef);
-            	aStream.WriteByte((byte)System.Math.Min(data.Length, 255));
-            	aStream.Write(data, 0, System.Math.Min(data.Length, 255));
+            	WriteString(aStream, userDef);
             }
 
             // write location

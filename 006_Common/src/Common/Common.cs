@@ -31,28 +31,27 @@ namespace Common {
       aStream.Write(MeasurementID.ToByteArray(), 0, 16);
       // don't bother to delimit - term is always the same size - and type is self-indicating
       aStream.Write(AppID.ToByteArray(), 0, 16);
-      aBytes = System.Text.Encoding.UTF8.GetBytes(FirmwareVersion);
       // The length prefix is one byte, so at most 255 bytes of each UTF-8 encoding are written
       // and every later field stays in step.
-      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
-      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
-      aBytes = System.Text.Encoding.UTF8.GetBytes(DeviceID);
-      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
-      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
-      aBytes = System.Text.Encoding.UTF8.GetBytes(AppName);
-      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
-      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
-      aBytes = System.Text.Encoding.UTF8.GetBytes(Lot);
-      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
-      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
-      aBytes = System.Text.Encoding.UTF8.GetBytes(Tags);
-      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
-      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
+      WriteString(aStream, FirmwareVersion);
+      WriteString(aStream, DeviceID);
+      WriteString(aStream, AppName);
+      WriteString(aStream, Lot);
+      WriteString(aStream, Tags);
       // BitConverter uses the machine's byte order, so reader and writer must share endianness.
       aBytes = System.BitConverter.GetBytes(PCBTemperature);
       aStream.Write(aBytes, 0, aBytes.Length);
       aStream.Write(BitConverter.GetBytes(TextFileStartPos), 0, 8);
       aStream.Write(BitConverter.GetBytes(TextFileEndPos), 0, 8);
+    }
+
+    /// <summary>
+    /// Writes a one-byte length and at most 255 bytes of the UTF-8 encoding of aValue.
+    /// </summary>
+    protected static void WriteString(Stream aStream, string aValue) {
+      byte[] aBytes = System.Text.Encoding.UTF8.GetBytes(aValue);
+      aStream.WriteByte((byte)Math.Min(aBytes.Length, 255));
+      aStream.Write(aBytes, 0, Math.Min(aBytes.Length, 255));
     }
 
     public virtual void FromBytes(byte[] aData) {
