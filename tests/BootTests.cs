@@ -98,7 +98,7 @@ namespace Tests
                 device.PowerOn();
                 device.SetInput("sd_card=out");
                 device.WaitPoweredOff(30);
-                Assert.True(device.Get<bool>(() => Core.Environment.ShutingDown));
+                Assert.True(device.Get<bool>(() => Core.Environment.ShuttingDown));
             }
         }
     }

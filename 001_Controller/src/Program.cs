@@ -600,7 +600,7 @@ namespace Controller
 				if ( ((DateTime.Now.Ticks - powerButtonDownTime) / TimeSpan.TicksPerMillisecond) > 100)
 				{
 					// Key shutdown
-					Environment.ShutingDown = true;
+					Environment.ShuttingDown = true;
 					Environment.KeyPad.IgnoreKeys = true;
 					Beeper.On(100);
 					Thread.Sleep(100);

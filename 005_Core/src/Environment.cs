@@ -43,7 +43,7 @@ namespace Core
 
 		public static string[] RecentLots = new string[] { };
 
-		public static bool ShutingDown = false;
+		public static bool ShuttingDown = false;
 
 		public static bool USBMode = false;
 
@@ -151,7 +151,7 @@ namespace Core
 			byte[] data = new byte[6];
 			GHI.OSHW.Hardware.LowLevel.AddressSpace.Write(0x6000D0F2U, data, 0, data.Length);
 
-			ShutingDown = true;
+			ShuttingDown = true;
 			KeyPad.IgnoreKeys = true;
 			Core.Hardware.Beeper.On(100); Thread.Sleep(100);
 			Core.Hardware.Beeper.On(100); Thread.Sleep(100);

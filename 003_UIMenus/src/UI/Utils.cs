@@ -132,14 +132,14 @@ namespace UI
             {
                 if (DecimalInputDialogClosed != float.MinValue)
                     break;
-                if (Core.Environment.ShutingDown || ExitMenu)
+                if (Core.Environment.ShuttingDown || ExitMenu)
                     break;
                 System.Threading.Thread.Sleep(10);
             }
 
             // On shutdown or ExitMenu the sentinel is returned unless a value was already
             // accepted, so callers must check for float.MinValue.
-            if (Core.Environment.ShutingDown || ExitMenu)
+            if (Core.Environment.ShuttingDown || ExitMenu)
                 return DecimalInputDialogClosed;
 
             tpd = null;
@@ -201,14 +201,14 @@ namespace UI
             {
                 if (IntegerInputDialogClosed != int.MinValue)
                     break;
-                if (Core.Environment.ShutingDown || ExitMenu)
+                if (Core.Environment.ShuttingDown || ExitMenu)
                     break;
                 System.Threading.Thread.Sleep(10);
             }
 
             // As with decimals, a shutdown or ExitMenu without an accepted value returns the
             // int.MinValue sentinel.
-            if (Core.Environment.ShutingDown || ExitMenu)
+            if (Core.Environment.ShuttingDown || ExitMenu)
                 return IntegerInputDialogClosed;
 
             tpd = null;
@@ -271,14 +271,14 @@ namespace UI
             {
                 if (TextInputDialogClosed != string.Empty)
                     break;
-                if (Core.Environment.ShutingDown || ExitMenu)
+                if (Core.Environment.ShuttingDown || ExitMenu)
                     break;
                 System.Threading.Thread.Sleep(10);
             }
 
             // Unlike the numeric prompts, shutdown or ExitMenu returns the starting value, not a
             // sentinel.
-            if (Core.Environment.ShutingDown || ExitMenu)
+            if (Core.Environment.ShuttingDown || ExitMenu)
                 return aCurrentValue;
 
             tpd = null;
@@ -447,10 +447,10 @@ namespace UI
             // wait.
             GenericMenu.Selection = "";
             ExitMenu = false;
-            while (GenericMenu.Selection == "" && !Core.Environment.ShutingDown && !ExitMenu)
+            while (GenericMenu.Selection == "" && !Core.Environment.ShuttingDown && !ExitMenu)
                 System.Threading.Thread.Sleep(10);
 
-            if (ExitMenu || Core.Environment.ShutingDown)
+            if (ExitMenu || Core.Environment.ShuttingDown)
                 return "<-";
             else
                 return GenericMenu.Selection;

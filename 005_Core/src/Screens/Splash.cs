@@ -13,14 +13,14 @@ namespace Core.Screens
         {
             // Shutdown is checked between the slow steps so a power-off during drawing stops
             // further screen writes.
-            if (Environment.ShutingDown)
+            if (Environment.ShuttingDown)
                 return;
 
             // The background image is copied straight from external memory at 0x60000000 into the
             // display buffer, so the buffer length decides how much is read.
             AddressSpace.Read(0x60000000u, Display.Buffer, 0, Display.Buffer.Length);
 
-            if (Environment.ShutingDown)
+            if (Environment.ShuttingDown)
                 return;
 
             Drawing.DrawRectangle(25, 100, 45, 75, true, Drawing.PixelColor.Black);
@@ -36,7 +36,7 @@ namespace Core.Screens
             TinyFont.DrawString(ref Display.Buffer, Environment.Version, 280, 220, false);
             TinyFont.DrawString(ref Display.Buffer, "S/N: " + Device.SerialNumber, 10, 220, false);
 
-            if (Environment.ShutingDown)
+            if (Environment.ShuttingDown)
                 return;
 
             if (aDisplay)
