@@ -23,7 +23,6 @@ namespace Common {
     public Model[] Models = new Model[0];
 
     public virtual void ToStream(Stream aStream) {
-      byte[] aBytes = new byte[0];
       aStream.WriteByte(BinaryFormatVersion);
       // don't bother to delimit - term is always the same size - and type is self-indicating
       aStream.Write(BitConverter.GetBytes(Timestamp.Ticks), 0, 8);
@@ -39,7 +38,7 @@ namespace Common {
       WriteString(aStream, Lot);
       WriteString(aStream, Tags);
       // BitConverter uses the machine's byte order, so reader and writer must share endianness.
-      aBytes = System.BitConverter.GetBytes(PCBTemperature);
+      byte[] aBytes = System.BitConverter.GetBytes(PCBTemperature);
       aStream.Write(aBytes, 0, aBytes.Length);
       aStream.Write(BitConverter.GetBytes(TextFileStartPos), 0, 8);
       aStream.Write(BitConverter.GetBytes(TextFileEndPos), 0, 8);
@@ -64,53 +63,41 @@ namespace Common {
     /// </summary>
     public virtual void FromStream(Stream aStream) {
       BinaryFormatVersion = (byte)aStream.ReadByte();
-      // lOffset tracks the byte position after the version byte but is never read here.
-      const int kMeasurementIDOffset = 1;
-      int lOffset = kMeasurementIDOffset;
       byte[] aBytes = new byte[8];
       // Stream.Read may return fewer bytes than requested and its result is ignored, so a short
       // stream leaves the buffer partly zeroed rather than failing.
       aStream.Read(aBytes, 0, aBytes.Length);
       Timestamp = new DateTime(System.BitConverter.ToInt64(aBytes, 0));
-      lOffset += aBytes.Length;
       aBytes = new byte[16];
       aStream.Read(aBytes, 0, aBytes.Length);
       MeasurementID = new Guid(aBytes);
-      lOffset += aBytes.Length;
       // Reuses the 16-byte buffer from MeasurementID since the GUID constructor above has already
       // consumed it.
       aStream.Read(aBytes, 0, aBytes.Length);
       AppID = new Guid(aBytes);
-      lOffset += aBytes.Length;
 
       // ReadByte returns -1 at end of stream, which makes this array allocation throw.
       aBytes = new byte[aStream.ReadByte()];
       aStream.Read(aBytes, 0, aBytes.Length);
       // A zero length prefix yields an empty string.
       FirmwareVersion = new string(System.Text.Encoding.UTF8.GetChars(aBytes, 0, aBytes.Length));
-      lOffset += aBytes.Length + 1;
       aBytes = new byte[aStream.ReadByte()];
       aStream.Read(aBytes, 0, aBytes.Length);
       DeviceID = new string(System.Text.Encoding.UTF8.GetChars(aBytes, 0, aBytes.Length));
-      lOffset += aBytes.Length + 1;
       aBytes = new byte[aStream.ReadByte()];
       aStream.Read(aBytes, 0, aBytes.Length);
       AppName = new string(System.Text.Encoding.UTF8.GetChars(aBytes, 0, aBytes.Length));
-      lOffset += aBytes.Length + 1;
       aBytes = new byte[aStream.ReadByte()];
       aStream.Read(aBytes, 0, aBytes.Length);
       Lot = new string(System.Text.Encoding.UTF8.GetChars(aBytes, 0, aBytes.Length));
-      lOffset += aBytes.Length + 1;
       aBytes = new byte[aStream.ReadByte()];
       aStream.Read(aBytes, 0, aBytes.Length);
       Tags = new string(System.Text.Encoding.UTF8.GetChars(aBytes, 0, aBytes.Length));
-      lOffset += aBytes.Length + 1;
 
       // Four bytes matches the size of a float written by ToStream.
       aBytes = new byte[4];
       aStream.Read(aBytes, 0, aBytes.Length);
       PCBTemperature = System.BitConverter.ToSingle(aBytes, 0);
-      lOffset += aBytes.Length;
       aBytes = new byte[8];
       aStream.Read(aBytes, 0, aBytes.Length);
       TextFileStartPos = BitConverter.ToInt64(aBytes, 0);

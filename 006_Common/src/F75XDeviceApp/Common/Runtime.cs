@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace F75XDeviceApp.Common {
 	public class Runtime {
 		/// <summary>
