@@ -44,10 +44,6 @@ namespace F75XDeviceApp
         public byte GPSFixQuality;
         public byte GPSSatellites;
 
-        public AppMeasurement()
-        {
-        }
-        
         
         /// <summary>
         /// This static buffer is shared by every instance and is replaced on each FromStream call,
@@ -87,8 +83,7 @@ namespace F75XDeviceApp
             aStream.Write(data, 0, data.Length);
             foreach (float fltVal in LightReferenceSpectra)
             {
-                float val = (float)fltVal;
-            	data = BitUtils.GetFloatBytes(val);
+            	data = BitUtils.GetFloatBytes(fltVal);
                 aStream.Write(data, 0, data.Length);
             }
             
@@ -100,8 +95,7 @@ namespace F75XDeviceApp
             aStream.Write(data, 0, data.Length);
             foreach (float fltVal in DarkReferenceSpectra)
             {
-                float val = (float)fltVal;
-                data = BitUtils.GetFloatBytes(val);
+                data = BitUtils.GetFloatBytes(fltVal);
                 aStream.Write(data, 0, data.Length);
             }
             
@@ -110,8 +104,7 @@ namespace F75XDeviceApp
             aStream.Write(data, 0, data.Length);
             foreach (float fltVal in LightSpecimenSpectra)
             {
-                float val = (float)fltVal;
-                data = BitUtils.GetFloatBytes(val);
+                data = BitUtils.GetFloatBytes(fltVal);
                 aStream.Write(data, 0, data.Length);
             }
             
@@ -120,8 +113,7 @@ namespace F75XDeviceApp
             aStream.Write(data, 0, data.Length);
             foreach (float fltVal in DarkSpecimenSpectra)
             {
-                float val = (float)fltVal;
-                data = BitUtils.GetFloatBytes(val);
+                data = BitUtils.GetFloatBytes(fltVal);
                 aStream.Write(data, 0, data.Length);
             }
             
@@ -161,8 +153,7 @@ namespace F75XDeviceApp
             
             foreach (float fltVal in PredictionValues)
             {
-                float val = (float)fltVal;
-                data = BitUtils.GetFloatBytes(val);
+                data = BitUtils.GetFloatBytes(fltVal);
                 aStream.Write(data, 0, data.Length);
             }
                         

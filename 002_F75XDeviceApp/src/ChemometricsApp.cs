@@ -385,21 +385,20 @@ namespace F75XDeviceApp
 
         public override void SetPredictions(AppMeasurement aMeasurement)
         {
-            AppMeasurement measurement = aMeasurement;
             // Both arrays are rebuilt with one slot per model, in model order. Display and the
             // text log index PredictionValues[i] against Models[i], so this order has to stay the
             // same.
-            measurement.PredictionNames = new string[Models.Length];
-            measurement.PredictionValues = new float[Models.Length];
+            aMeasurement.PredictionNames = new string[Models.Length];
+            aMeasurement.PredictionValues = new float[Models.Length];
 
             for (int i = 0; i < Models.Length; i++)
             {
                 global::Common.Model model = Models[i];
                 // SetPrediction must run before PredictionName and PredictionValue are read,
                 // because those two are taken from the model right after it.
-                model.SetPrediction(measurement);
-                measurement.PredictionNames[i] = model.PredictionName;
-                measurement.PredictionValues[i] = model.PredictionValue;
+                model.SetPrediction(aMeasurement);
+                aMeasurement.PredictionNames[i] = model.PredictionName;
+                aMeasurement.PredictionValues[i] = model.PredictionValue;
             }
         }
 

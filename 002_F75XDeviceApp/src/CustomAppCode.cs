@@ -76,7 +76,7 @@ namespace F75XDeviceApp
             {
                 if (aKeyCode == KeyPad.KeyCode.Right)
                 {
-                    // This is how we exist, for now..
+                    // This is how we exit, for now..
                     MenuController.Setup(new MainMenu());
                     MenuController.Draw();
                     return;
@@ -360,9 +360,7 @@ namespace F75XDeviceApp
 
             if (Directory.Exists(binFolder))
             {
-                LotUtils.LotStats stats_bin = new LotUtils.LotStats();
-
-                stats_bin = LotUtils.GetStats(binFolder, 1, false);
+                LotUtils.LotStats stats_bin = LotUtils.GetStats(binFolder, 1, false);
 
                 // This counts fruit folders, not readings. A fruit with only side A started still
                 // counts as one.
@@ -373,9 +371,7 @@ namespace F75XDeviceApp
 
             if (Directory.Exists(avocadoFolder))
             {
-                LotUtils.LotStats stats_avocado = new LotUtils.LotStats();
-
-                stats_avocado = LotUtils.GetStats(avocadoFolder, 1, false);
+                LotUtils.LotStats stats_avocado = LotUtils.GetStats(avocadoFolder, 1, false);
 
                 avocado_DM = stats_avocado.Avg;
                 avocado_Variance = stats_avocado.SD;
@@ -383,9 +379,7 @@ namespace F75XDeviceApp
 
             if (Directory.Exists(sideAFolder))
             {
-                LotUtils.LotStats stats_sideA = new LotUtils.LotStats();
-
-                stats_sideA = LotUtils.GetStats(sideAFolder, 1, false);
+                LotUtils.LotStats stats_sideA = LotUtils.GetStats(sideAFolder, 1, false);
 
                 sideA_Count = stats_sideA.RecordCount;
                 sideA_DM = stats_sideA.Avg;
@@ -394,9 +388,7 @@ namespace F75XDeviceApp
 
             if (Directory.Exists(sideBFolder))
             {
-                LotUtils.LotStats stats_sideB = new LotUtils.LotStats();
-
-                stats_sideB = LotUtils.GetStats(sideBFolder, 1, false);
+                LotUtils.LotStats stats_sideB = LotUtils.GetStats(sideBFolder, 1, false);
 
                 sideB_Count = stats_sideB.RecordCount;
                 sideB_DM = stats_sideB.Avg;
@@ -458,12 +450,12 @@ namespace F75XDeviceApp
 
             if (sideA_Count > 0)
             {
-                SmallFont.DrawString(StringUtils.Format((double)sideA_DM, 1) + "%", 13, 30, false);
+                SmallFont.DrawString(StringUtils.Format(sideA_DM, 1) + "%", 13, 30, false);
 
                 if (sideA_Variance > 0.0f)
                 {
                     DrawPlusOrMinus(90, 35, 12, 2, true);
-                    SmallFont.DrawString(StringUtils.Format((double)sideA_Variance, 1), 105, 30, false);
+                    SmallFont.DrawString(StringUtils.Format(sideA_Variance, 1), 105, 30, false);
                 }
             }
             else SmallFont.DrawString("Not Measured", 13, 30, false);
@@ -485,12 +477,12 @@ namespace F75XDeviceApp
 
             if (sideB_Count > 0)
             {
-                SmallFont.DrawString(StringUtils.Format((double)sideB_DM, 1) + "%", 13, 100, false);
+                SmallFont.DrawString(StringUtils.Format(sideB_DM, 1) + "%", 13, 100, false);
 
                 if (sideB_Variance > 0.0f)
                 {
                     DrawPlusOrMinus(90, 105, 12, 2, true);
-                    SmallFont.DrawString(StringUtils.Format((double)sideB_Variance, 1), 105, 100, false);
+                    SmallFont.DrawString(StringUtils.Format(sideB_Variance, 1), 105, 100, false);
                 }
             }
             else SmallFont.DrawString("Not Measured", 13, 100, false);
@@ -537,11 +529,11 @@ namespace F75XDeviceApp
 
             if (total_Count > 0)
             {
-                SmallFont.DrawString(StringUtils.Format((double)avocado_DM, 1) + "%", 13, 170, false);
+                SmallFont.DrawString(StringUtils.Format(avocado_DM, 1) + "%", 13, 170, false);
                 if (avocado_Variance > 0.0f)
                 {
                     DrawPlusOrMinus(90, 175, 12, 2, true);
-                    SmallFont.DrawString(StringUtils.Format((double)avocado_Variance, 1), 105, 170, false);
+                    SmallFont.DrawString(StringUtils.Format(avocado_Variance, 1), 105, 170, false);
                 }
             }
 
@@ -568,13 +560,13 @@ namespace F75XDeviceApp
 
             else if (sideA_Count > 0)
             {
-                LargeFont.DrawString(StringUtils.Format((double)total_DM, 1) + "%", 192, 70, true);
+                LargeFont.DrawString(StringUtils.Format(total_DM, 1) + "%", 192, 70, true);
                 SmallFont.DrawString("Bin Dry Matter", 197, 135, true);
 
                 if (total_Variance > 0.0f)
                 {
                     DrawPlusOrMinus(197, 170, 12, 2, false);
-                    SmallFont.DrawString(StringUtils.Format((double)total_Variance, 1), 212, 165, true);
+                    SmallFont.DrawString(StringUtils.Format(total_Variance, 1), 212, 165, true);
 
                     // The bin warning appears at 0.75 of the side limit, for example above 0.75
                     // with the limit at 1.0.
@@ -676,14 +668,14 @@ namespace F75XDeviceApp
             Drawing.DrawRectangle(335, 6, 22, 12, false, Drawing.PixelColor.White);
             Drawing.DrawRectangle(337, 8, 18, 8, true, Drawing.PixelColor.White);
 
-            int maxWith = 18;
-            int minWith = 1;
+            int maxWidth = 18;
+            int minWidth = 1;
 
             // Fill width for the battery icon. At 50%, 1 + 17/100 * 50 = 9.5, truncated to 9, then
             // plus 1 gives 10 pixels.
-            int currentWith = 1 + Math.Max(Math.Min((int)(minWith + (((maxWith - minWith) / 100f) * currentLevel)), 100), 1);
+            int currentWidth = 1 + Math.Max(Math.Min((int)(minWidth + (((maxWidth - minWidth) / 100f) * currentLevel)), 100), 1);
 
-            Drawing.DrawRectangle(337, 8, currentWith, 8, true, Drawing.PixelColor.Black);
+            Drawing.DrawRectangle(337, 8, currentWidth, 8, true, Drawing.PixelColor.Black);
             Drawing.DrawRectangle(357, 8, 2, 8, false, Drawing.PixelColor.White);
 
             // This keeps the printed level at two digits.

@@ -1,7 +1,6 @@
 using System;
 using Core;
 using Core.Utils;
-using F75XDeviceApp;
 using Common;
 
 namespace F75XDeviceApp

@@ -33,13 +33,13 @@ namespace F75XDeviceApp
             // works on specimen counts divided by sample integration time.
             if (Name.IndexOf("_BS") > -1)
             {
-            	SetBSExampleSpecra(myMeasurement, sensorSpectra);
+            	SetBSExampleSpectra(myMeasurement, sensorSpectra);
             }
             else
             {
             	// Order matters: absorbance needs reflectance values, and the derivative filter
             	// needs absorbance, because each step overwrites the same array in place.
-            	SetReflectanceSpecra(myMeasurement, sensorSpectra);
+            	SetReflectanceSpectra(myMeasurement, sensorSpectra);
             	SetAbsorbanceSpectra(myMeasurement, sensorSpectra);
             	SetSavGol2DSpectra(myMeasurement, sensorSpectra);
             }
@@ -86,7 +86,7 @@ namespace F75XDeviceApp
             // before they are used.
             if(Common.Runtime.IsNETMF)
             {
-	            LoadTraningSetStats();
+	            LoadTrainingSetStats();
 	        }
       	
             float[] average = GetTrainingDataStats("Average");
@@ -123,19 +123,12 @@ namespace F75XDeviceApp
                 }
             }
             val += Intercept;
-            if(Common.Runtime.IsNETMF)
-            {
-            	PredictionValue = val;
-            }
-            else
-            {
-            	PredictionValue = val;
-            }
+            PredictionValue = val;
 
             base.SetPrediction(aMeasurement);
         }
         
-        public virtual void SetBSExampleSpecra(AppMeasurement aMeasurement, float[] aModelSpectra)
+        public virtual void SetBSExampleSpectra(AppMeasurement aMeasurement, float[] aModelSpectra)
         {
             // This indexes the specimen array by sensor position, so LightSpecimenSpectra must
             // hold at least SpectrometerSensorCount values.
@@ -145,7 +138,7 @@ namespace F75XDeviceApp
             }
 		}
 		
-		public virtual  void SetReflectanceSpecra(AppMeasurement aMeasurement, float[] aModelSpectra)
+		public virtual  void SetReflectanceSpectra(AppMeasurement aMeasurement, float[] aModelSpectra)
 		{
         	// calculate reflectance spectra eg spectra between 0 and 1 where 1 is meaning 100% reflectance 
             for (int i = 0; i < aModelSpectra.Length; i++)
@@ -231,7 +224,6 @@ namespace F75XDeviceApp
             // spread into the prediction.
             for (int i=0; i<smoothedDerivativeAbsorbanceSpectra.Length; i++)
             {
-            	smoothedDerivativeAbsorbanceSpectra[i] = smoothedDerivativeAbsorbanceSpectra[i];
                 if (Double.IsInfinity(smoothedDerivativeAbsorbanceSpectra[i])
                     || Double.IsNaN(smoothedDerivativeAbsorbanceSpectra[i])
                     || Double.IsNegativeInfinity(smoothedDerivativeAbsorbanceSpectra[i])
@@ -291,8 +283,6 @@ namespace F75XDeviceApp
 			
         	for (int i = 0; i < aModelSpectra.Length; i++)
             {
-                smoothedDerivativeAbsorbanceSpectra[i] = smoothedDerivativeAbsorbanceSpectra[i];
-
                 if (Double.IsInfinity(smoothedDerivativeAbsorbanceSpectra[i])
                     || Double.IsNaN(smoothedDerivativeAbsorbanceSpectra[i])
                     || Double.IsNegativeInfinity(smoothedDerivativeAbsorbanceSpectra[i])
@@ -306,7 +296,7 @@ namespace F75XDeviceApp
             Array.Copy(smoothedDerivativeAbsorbanceSpectra, aModelSpectra, aModelSpectra.Length);
         }
 
-        public virtual void BuildTraningSetStats()
+        public virtual void BuildTrainingSetStats()
         {
         	// Both statistic rows have one value per model wavelength: row 0 holds the mean and
         	// row 1 the sample standard deviation.
@@ -354,7 +344,7 @@ namespace F75XDeviceApp
           	
         }
 
-        public virtual void LoadTraningSetStats()
+        public virtual void LoadTrainingSetStats()
         {
             StreamReader tsw = null;
             try
@@ -372,7 +362,7 @@ namespace F75XDeviceApp
             	// are the ones kept.
             	if(!File.Exists(TrainingDataStatsFile))
             	{
-            		BuildTraningSetStats();
+            		BuildTrainingSetStats();
             	}
             	
                 if (File.Exists(TrainingDataStatsFile))
@@ -414,7 +404,7 @@ namespace F75XDeviceApp
         /// The file is deleted first so the new contents cannot leave stale text behind if the new
         /// file is shorter.
         /// </summary>
-        public virtual void SaveTraningSetStats()
+        public virtual void SaveTrainingSetStats()
         {
             if (File.Exists(TrainingDataStatsFile))
             {
