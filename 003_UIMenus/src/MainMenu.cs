@@ -161,15 +161,15 @@ namespace UI.Menus
                     // file.
                     if (Core.Utils.FileUtils.HasFiles(LotUtils.Root, ".f750dat"))
                     {
-                        Browse B = new Browse();
+                        Browse browse = new Browse();
                         // Browsing always starts at the root lot with nothing selected.
                         Core.Environment.CurrentLot = "\\";
                         Core.Environment.CurrentFile = "";
                         // Browse draws its own screen, so the controller's rendering is turned off
                         // first.
                         MenuController.Render = false;
-                        MenuController.Setup(B);
-                        B.Draw();
+                        MenuController.Setup(browse);
+                        browse.Draw();
                     }
                     else
                     {

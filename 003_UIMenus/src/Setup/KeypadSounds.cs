@@ -19,26 +19,26 @@ namespace UI.Menus.Setup
 		public KeypadSounds()
 		{
 			KeypadSounds.CurrentSelectedItem = 1 + Core.Environment.KeyPad.Sounds;
-			Core.Text.Menus.Setup.KeypadSounds.AbstractBaseClass abstractBaseClass = null;
+			Core.Text.Menus.Setup.KeypadSounds.AbstractBaseClass language = null;
 			if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.ENGLISH)
 			{
-				abstractBaseClass = new Core.Text.Menus.Setup.KeypadSounds.English();
+				language = new Core.Text.Menus.Setup.KeypadSounds.English();
 			}
 			else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.PORTUGUESE)
 			{
-				abstractBaseClass = new Core.Text.Menus.Setup.KeypadSounds.Portuguese();
+				language = new Core.Text.Menus.Setup.KeypadSounds.Portuguese();
 			}
 			else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.CHINESE)
 			{
-				abstractBaseClass = new Core.Text.Menus.Setup.KeypadSounds.Chinese();
+				language = new Core.Text.Menus.Setup.KeypadSounds.Chinese();
 			}
 			else if (Core.Utils.OldSettings.Language == Core.Text.Phrases.Language.SPANISH)
 			{
-				abstractBaseClass = new Core.Text.Menus.Setup.KeypadSounds.Spanish();
+				language = new Core.Text.Menus.Setup.KeypadSounds.Spanish();
 			}
 			// The order must match the stored level: 0 DISABLED, 1 QUIET, 2 DEFAULT, 3 LOUD.
-			this.mMenuItems = new string[] { abstractBaseClass.DISABLED, abstractBaseClass.QUIET, abstractBaseClass.DEFAULT, abstractBaseClass.LOUD };
-			abstractBaseClass = null;
+			this.mMenuItems = new string[] { language.DISABLED, language.QUIET, language.DEFAULT, language.LOUD };
+			language = null;
 		}
 
 		public int DefaultItem()

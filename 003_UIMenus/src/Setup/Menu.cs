@@ -71,7 +71,7 @@ namespace UI.Menus.Setup
 			}
 			// The remembered row can exceed the list length after it shrinks, for example when the
 			// wireless item is absent. In that case the cursor falls back to the first row.
-			if (ExtendedMenuBaseClass.CurrentPage * 8 + ExtendedMenuBaseClass.CurrentSelectedVisibleItem > (int)this.allItems.Length)
+			if (ExtendedMenuBaseClass.CurrentPage * 8 + ExtendedMenuBaseClass.CurrentSelectedVisibleItem > this.allItems.Length)
 			{
 				ExtendedMenuBaseClass.CurrentSelectedVisibleItem = 1;
 			}

@@ -83,7 +83,7 @@ namespace UI.Menus.Setup
 					SetDate.ErrorShown = false;
 					Drawing.ClearScreenBuffer(false);
 					DatePrompt.DrawText(this.language.SET_DATE_TIME_PROMPT);
-					SetDate.CursorX = (int)SetDate.Value.Length - 1;
+					SetDate.CursorX = SetDate.Value.Length - 1;
 					DatePrompt.Draw();
 					return;
 				}
@@ -95,7 +95,7 @@ namespace UI.Menus.Setup
 					MenuController.Draw();
 					return;
 				}
-				if (SetDate.CursorX < (int)SetDate.Value.Length - 1)
+				if (SetDate.CursorX < SetDate.Value.Length - 1)
 				{
 					// The previous cell is redrawn as unselected before the cursor moves.
 					DatePrompt.Draw(SetDate.CursorX + 1);
@@ -118,7 +118,7 @@ namespace UI.Menus.Setup
 				KeyPad.PlaySound();
 				// Moving right past the last digit commits. Fields are taken from fixed offsets:
 				// month 0, day 2, year 4–7, hour 8, minute 10.
-				if (SetDate.CursorX == (int)SetDate.Value.Length)
+				if (SetDate.CursorX == SetDate.Value.Length)
 				{
 					Processing.Draw();
 					bool invalid = false;
@@ -198,7 +198,7 @@ namespace UI.Menus.Setup
 					// The digit wraps around, so Down from 0 gives 9 and Up from 9 gives 0.
 					if (SetDate.CursorY == -1)
 					{
-						SetDate.CursorY = (int)SetDate.Characterset.Length - 1;
+						SetDate.CursorY = SetDate.Characterset.Length - 1;
 					}
 					SetDate.Value[SetDate.CursorX] = SetDate.Characterset[SetDate.CursorY];
 					KeyPad.PlaySound();
@@ -213,7 +213,7 @@ namespace UI.Menus.Setup
 						return;
 					}
 					SetDate.CursorY = SetDate.CursorY + 1;
-					if (SetDate.CursorY == (int)SetDate.Characterset.Length)
+					if (SetDate.CursorY == SetDate.Characterset.Length)
 					{
 						SetDate.CursorY = 0;
 					}

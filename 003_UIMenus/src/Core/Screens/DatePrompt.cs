@@ -13,10 +13,6 @@ namespace Core.Screens
 	/// </summary>
 	internal class DatePrompt
 	{
-		public DatePrompt()
-		{
-		}
-
 		public static void Draw()
 		{
 			DatePrompt.Draw(SetDate.CursorX);
@@ -24,67 +20,67 @@ namespace Core.Screens
 
 		public static void Draw(int aCursorX)
 		{
-			int num = 6;
-			int num1 = 6;
-			int num2 = 0;
-			int num3 = 6;
-			int num4 = 13;
+			int colonWidth = 6;
+			int spaceWidth = 6;
+			int offsetX = 0;
+			int slashWidth = 6;
+			int cellWidth = 13;
 			// The offset adds gap widths for each separator passed. For example, cursor 8 (the
 			// first hour digit) gives 13*8 + 6*2 + 6 = 122 px.
 			if (aCursorX > 9)
 			{
-				num2 = num4 * aCursorX + num3 * 2 + num1 + num;
+				offsetX = cellWidth * aCursorX + slashWidth * 2 + spaceWidth + colonWidth;
 			}
 			else if (aCursorX > 7)
 			{
-				num2 = num4 * aCursorX + num3 * 2 + num1;
+				offsetX = cellWidth * aCursorX + slashWidth * 2 + spaceWidth;
 			}
 			else if (aCursorX > 3)
 			{
-				num2 = num4 * aCursorX + num3 * 2;
+				offsetX = cellWidth * aCursorX + slashWidth * 2;
 			}
 			else if (aCursorX <= 1)
 			{
-				num2 = num4 * aCursorX;
+				offsetX = cellWidth * aCursorX;
 			}
 			else
 			{
-				num2 = num4 * aCursorX + num3;
+				offsetX = cellWidth * aCursorX + slashWidth;
 			}
 			// A cell that is not under the cursor is drawn as white with dark text. The cursor
 			// cell is drawn inverted.
 			if (aCursorX != SetDate.CursorX)
 			{
 				string value = new string(SetDate.Value[aCursorX], 1);
-				Drawing.DrawRectangle(10 + num2, 83, num4 + 1, 29, true, Drawing.PixelColor.White);
-				SmallFont.DrawString(ref Display.Buffer, value, 10 + num2 + 1, 85, true);
+				Drawing.DrawRectangle(10 + offsetX, 83, cellWidth + 1, 29, true, Drawing.PixelColor.White);
+				SmallFont.DrawString(ref Display.Buffer, value, 10 + offsetX + 1, 85, true);
 				Display.Update(Display.Buffer);
 				return;
 			}
 			string str = new string(SetDate.Value[aCursorX], 1);
-			Drawing.DrawRectangle(10 + num2, 83, num4 + 1, 29, true, Drawing.PixelColor.Black);
-			SmallFont.DrawString(ref Display.Buffer, str, 10 + num2 + 1, 85, false);
+			Drawing.DrawRectangle(10 + offsetX, 83, cellWidth + 1, 29, true, Drawing.PixelColor.Black);
+			SmallFont.DrawString(ref Display.Buffer, str, 10 + offsetX + 1, 85, false);
 			Display.Update(Display.Buffer);
 		}
 
 		public static void DrawText(string aPrompt)
 		{
-			AbstractBaseClass english = null;
+			AbstractBaseClass text = null;
 			if (Utils.OldSettings.Language == Phrases.Language.ENGLISH)
 			{
-				english = new English();
+				text = new English();
 			}
 			else if (Utils.OldSettings.Language == Phrases.Language.PORTUGUESE)
 			{
-				english = new Portuguese();
+				text = new Portuguese();
 			}
 			else if (Utils.OldSettings.Language == Phrases.Language.CHINESE)
 			{
-				english = new Chinese();
+				text = new Chinese();
 			}
 			else if (Utils.OldSettings.Language == Phrases.Language.SPANISH)
 			{
-				english = new Spanish();
+				text = new Spanish();
 			}
 			Drawing.ClearScreenBuffer(true);
 			// Only a newline after the first character splits the prompt, and at most two lines
@@ -95,18 +91,17 @@ namespace Core.Screens
 			}
 			else
 			{
-				string[] strArrays = aPrompt.Split(new char[] { '\n' });
-				SmallFont.DrawString(ref Display.Buffer, strArrays[0], 10, 10, true);
-				SmallFont.DrawString(ref Display.Buffer, strArrays[1], 10, 40, true);
+				string[] lines = aPrompt.Split(new char[] { '\n' });
+				SmallFont.DrawString(ref Display.Buffer, lines[0], 10, 10, true);
+				SmallFont.DrawString(ref Display.Buffer, lines[1], 10, 40, true);
 			}
-			TinyFont.DrawString(ref Display.Buffer, english.SCROLL_UP_AND_DOWN_TO_CHANGE_VALUES, 20, 135, true);
-			TinyFont.DrawString(ref Display.Buffer, english.SCROLL_RIGHT_PAST_THE_DATE_ENTERED_TO_CONTINUE, 20, 165, true);
-			TinyFont.DrawString(ref Display.Buffer, english.SCROLL_LEFT_PAST_THE_DATE_ENTERED_TO_ABORT, 20, 195, true);
-			byte[] buffer = Display.Buffer;
+			TinyFont.DrawString(ref Display.Buffer, text.SCROLL_UP_AND_DOWN_TO_CHANGE_VALUES, 20, 135, true);
+			TinyFont.DrawString(ref Display.Buffer, text.SCROLL_RIGHT_PAST_THE_DATE_ENTERED_TO_CONTINUE, 20, 165, true);
+			TinyFont.DrawString(ref Display.Buffer, text.SCROLL_LEFT_PAST_THE_DATE_ENTERED_TO_ABORT, 20, 195, true);
 			// Builds "MM/dd/yyyy HH:mm" from the 12 editor digits at the same offsets used when
 			// committing.
-			string[] str = new string[] { new string(SetDate.Value, 0, 2), "/", new string(SetDate.Value, 2, 2), "/", new string(SetDate.Value, 4, 4), " ", new string(SetDate.Value, 8, 2), ":", new string(SetDate.Value, 10, 2) };
-			SmallFont.DrawString(ref buffer, string.Concat(str), 10, 85, true);
+			string[] parts = new string[] { new string(SetDate.Value, 0, 2), "/", new string(SetDate.Value, 2, 2), "/", new string(SetDate.Value, 4, 4), " ", new string(SetDate.Value, 8, 2), ":", new string(SetDate.Value, 10, 2) };
+			SmallFont.DrawString(ref Display.Buffer, string.Concat(parts), 10, 85, true);
 		}
 	}
 }

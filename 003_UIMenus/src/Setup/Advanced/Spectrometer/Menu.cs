@@ -59,7 +59,7 @@ namespace UI.Menus.Setup.Advanced.Spectrometer
         /// the target. Inputs of 100 or less skip the sweep and are then rejected by the range
         /// check below.
         /// </summary>
-        public static bool UpdateSpectrometerGain(Object value)
+        public static bool UpdateSpectrometerDACOffset(Object value)
         {
             bool result = false;
             double reading = (double)value;
@@ -153,16 +153,16 @@ namespace UI.Menus.Setup.Advanced.Spectrometer
             }
             else if (mMenuItems[MenuController.CurrentMenuItem - 1].Equals(language.SPECTROMETER_DAC_OFFSET))
             {
-                TextPromptValue.ValueChanged valueChanged = new TextPromptValue.ValueChanged(Menu.UpdateSpectrometerGain);
+                TextPromptValue.ValueChanged valueChanged = new TextPromptValue.ValueChanged(Menu.UpdateSpectrometerDACOffset);
                 TextPromptValue aTextPromptValue = new TextPromptValue(valueChanged);
                 aTextPromptValue.Type = TextPromptValueType.Decimal_1;
                 // The prompt shows the stored offset, clamped to 0.01–0.99 with a default of 0.5,
                 // even though the callback treats the entry as a target count.
-                float gain = Core.Utils.Settings.Read("Device.Spectrometer.DACOffset",
+                float dacOffset = Core.Utils.Settings.Read("Device.Spectrometer.DACOffset",
                                 0.5f, 0.01f, 0.99f);
                 GenericTextInput gti = new GenericTextInput("0123456789.".ToCharArray(),
                                         language.DAC_OFFSET_PROMPT,
-                                        Core.Utils.StringUtils.Format(gain, 3).ToCharArray(), aTextPromptValue,
+                                        Core.Utils.StringUtils.Format(dacOffset, 3).ToCharArray(), aTextPromptValue,
                                         new Menus.Setup.Advanced.Spectrometer.Menu(), new Menus.Setup.Advanced.Spectrometer.Menu());
                 MenuController.Setup(gti);
                 gti.Draw(GenericDataInput.TextPromptDataType.Numeric);

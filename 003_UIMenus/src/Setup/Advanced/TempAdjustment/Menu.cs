@@ -69,7 +69,7 @@ namespace UI.Menus.Setup.Advanced.TempAdjustment
                 if (MenuController.CurrentMenuItem - 1 == 0)
                 {
                     CurrentSelectedItem = MenuController.CurrentMenuItem;
-                    MenuController.Setup(new global::Menus.Setup.Advanced.TempAdjustment.TemperatureAdjustment());
+                    MenuController.Setup(new TemperatureAdjustment());
                     MenuController.Draw();
                 }
                 else if (MenuController.CurrentMenuItem - 1 == 1)

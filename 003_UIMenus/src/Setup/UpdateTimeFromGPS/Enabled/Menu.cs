@@ -97,7 +97,6 @@ namespace UI.Menus.Setup.UpdateTimeFromGPS.Enabled
             {
                 Beeper.On(50);
 
-                bool OldStatus = GPS.SyncSystemClock;
                 GPS.SyncSystemClock = (MenuController.CurrentMenuItem == 1);
                 // Cleared so the next GPS fix updates the clock with the new setting.
                 GPS.UpdatedTimeRecently = false;

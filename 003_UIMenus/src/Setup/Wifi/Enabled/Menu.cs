@@ -66,7 +66,6 @@ namespace UI.Menus.Setup.Wifi.Enabled
                 Beeper.On(50);
                 GenericMessage.DrawCentered(Core.Text.Phrases.Common.SAVING);
 
-                bool OldStatus = Esp32.Enabled;
                 if (MenuController.CurrentMenuItem == 1)
                 {
                     GenericMessage.DrawCentered(this.language.INITIALIZING_WIFI);

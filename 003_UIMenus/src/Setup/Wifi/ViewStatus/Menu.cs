@@ -52,8 +52,8 @@ namespace UI.Menus.Setup.Wifi.ViewStatus
         /// </summary>
         public static void gpsMonitor()
         {
-            GPSStatus g = new GPSStatus();
-            g.Draw();
+            GPSStatus gpsStatus = new GPSStatus();
+            gpsStatus.Draw();
             while (!AbortGPSThread)
             {
                 try
@@ -63,7 +63,7 @@ namespace UI.Menus.Setup.Wifi.ViewStatus
                     if (GPS.Enabled)
                     {
                         GPS.UpdateStatus(true);
-                        g.Draw();
+                        gpsStatus.Draw();
                     }
                     IsUpdatingGPS = false;
                     Thread.Sleep(GPSMonitorRefreshDelay);
