@@ -50,24 +50,23 @@ namespace Core.Hardware {
         public static double Update() {
             try {
                 try {
-                    double temp = 0;
+                    double voltage = 0;
 
                     // The 12-bit ADC is scaled to the reference voltage and averaged over 10 reads
                     // to reduce noise.
                     BatteryVoltage.Scale = Device.ReferenceVoltage;
-                    temp = 0;
-                    for (int i = 0; i < 10; i++) temp = temp + BatteryVoltage.Read();
-                    temp = temp / 10;
+                    for (int i = 0; i < 10; i++) voltage = voltage + BatteryVoltage.Read();
+                    voltage = voltage / 10;
 
                     // The reading is taken behind a divider, so it is multiplied back up by
                     // VoltageDiv. For example, 2.5 V × 3.05 gives 7.625 V.
-                    temp = temp * VoltageDiv; // Compensate for voltage divider
+                    voltage = voltage * VoltageDiv; // Compensate for voltage divider
 
                     if (TemperatureSensorEnabled) {
-                        Capacity = getBatteryLevel(Temperature.Read(1, true), temp);
+                        Capacity = getBatteryLevel(Temperature.Read(1, true), voltage);
                     } else {
                         // Linear fallback. For example, 7.3 V gives (7.3 − 6.4)/1.8×100 = 50 %.
-                        Capacity = (temp - Empty) / (Full - Empty) * 100;
+                        Capacity = (voltage - Empty) / (Full - Empty) * 100;
                     }
                 } catch { 
                     // On a read failure, Capacity keeps its previous value and memory is

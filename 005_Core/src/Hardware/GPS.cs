@@ -272,7 +272,7 @@ namespace Core.Hardware
 		/// Converts NMEA ddmm.mmmm to decimal degrees, negative for W or S. For example, "4807.038"
 		/// gives 48 + 7.038/60 = 48.1173. Empty or unparsable input returns 0.
 		/// </summary>
-		public static float NEMADegreesMinutesToFloat(string aValue, string aPrefix)
+		public static float NMEADegreesMinutesToFloat(string aValue, string aPrefix)
 		{
 			float nCalcAngle = 0;
 			try
@@ -394,8 +394,8 @@ namespace Core.Hardware
 									Satellites = int.Parse("0" + arrData[7]);
 									// GGA fields 2 to 5 hold latitude and its hemisphere, then
 									// longitude and its hemisphere.
-									Latitude = NEMADegreesMinutesToFloat(arrData[2], arrData[3]);
-									Longitude = NEMADegreesMinutesToFloat(arrData[4], arrData[5]);
+									Latitude = NMEADegreesMinutesToFloat(arrData[2], arrData[3]);
+									Longitude = NMEADegreesMinutesToFloat(arrData[4], arrData[5]);
 									// A fix reported with zero satellites is treated as no fix.
 									Fix = arrData[6] != "0";   // 0 = no fix, 1 = fix, 2 = differential fix
 									if (Satellites == 0)

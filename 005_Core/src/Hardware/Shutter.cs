@@ -45,7 +45,7 @@ namespace Core.Hardware
 		{		
 			// The motor is driven for 63 ms, then the code waits 50 ms after stopping before
 			// returning.
-			int iCloseFor = 63;
+			int iOpenFor = 63;
 			int iWait = 50;
 			
 			Init();
@@ -57,7 +57,7 @@ namespace Core.Hardware
 				// Direction is set and allowed to settle for 10 ms before the motor is energised.
 				Thread.Sleep(10);
 				IOPort.Write(false);
-				Thread.Sleep(iCloseFor);
+				Thread.Sleep(iOpenFor);
 				Stop();
 				Thread.Sleep(iWait);
 			}

@@ -24,35 +24,35 @@ namespace Core.Screens
 		{
 			// A language other than the four listed leaves this null and the measuring below
 			// throws.
-			AbstractBaseClass lNewLanguage = null;
+			AbstractBaseClass language = null;
 
 			if (OldSettings.Language == Text.Phrases.Language.ENGLISH)
-				lNewLanguage = new English();
+				language = new English();
 			else if (OldSettings.Language == Text.Phrases.Language.PORTUGUESE)
-				lNewLanguage = new Portuguese();
+				language = new Portuguese();
 			else if (OldSettings.Language == Text.Phrases.Language.CHINESE)
-				lNewLanguage = new Chinese();
+				language = new Chinese();
 			else if (OldSettings.Language == Text.Phrases.Language.SPANISH)
-				lNewLanguage = new Spanish();
+				language = new Spanish();
 
-			offsetLATITUDE = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.LATITUDE);
-            offsetLONGITUDE = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.LONGITUDE);
-			offsetSATELLITES_IN_VIEW = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.SATELLITES_IN_VIEW);
-			offsetACCURACY = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.ACCURACY);
-			offsetFIX_AQUIRED = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.FIX_AQUIRED);
-			offsetUPDATED = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.UPDATED);
-			offsetCURRENT = FontUtils.MeasureString(FontUtils.FontSize.Small, lNewLanguage.CURRENT);
+			offsetLATITUDE = FontUtils.MeasureString(FontUtils.FontSize.Small, language.LATITUDE);
+            offsetLONGITUDE = FontUtils.MeasureString(FontUtils.FontSize.Small, language.LONGITUDE);
+			offsetSATELLITES_IN_VIEW = FontUtils.MeasureString(FontUtils.FontSize.Small, language.SATELLITES_IN_VIEW);
+			offsetACCURACY = FontUtils.MeasureString(FontUtils.FontSize.Small, language.ACCURACY);
+			offsetFIX_AQUIRED = FontUtils.MeasureString(FontUtils.FontSize.Small, language.FIX_AQUIRED);
+			offsetUPDATED = FontUtils.MeasureString(FontUtils.FontSize.Small, language.UPDATED);
+			offsetCURRENT = FontUtils.MeasureString(FontUtils.FontSize.Small, language.CURRENT);
 
             Drawing.ClearScreenBuffer();
 
             /* Static text */
-            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.LATITUDE, 10, 10, true);
-            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.LONGITUDE, 10, 40, true);
-            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.SATELLITES_IN_VIEW, 10, 70, true);
-            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.ACCURACY, 10, 100, true);
-            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.FIX_AQUIRED, 10, 130, true);
-            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.UPDATED, 10, 160, true);
-            SmallFont.DrawString(ref Display.Buffer, lNewLanguage.CURRENT, 10, 190, true);
+            SmallFont.DrawString(ref Display.Buffer, language.LATITUDE, 10, 10, true);
+            SmallFont.DrawString(ref Display.Buffer, language.LONGITUDE, 10, 40, true);
+            SmallFont.DrawString(ref Display.Buffer, language.SATELLITES_IN_VIEW, 10, 70, true);
+            SmallFont.DrawString(ref Display.Buffer, language.ACCURACY, 10, 100, true);
+            SmallFont.DrawString(ref Display.Buffer, language.FIX_AQUIRED, 10, 130, true);
+            SmallFont.DrawString(ref Display.Buffer, language.UPDATED, 10, 160, true);
+            SmallFont.DrawString(ref Display.Buffer, language.CURRENT, 10, 190, true);
 
             /* Dynamic text */
             try

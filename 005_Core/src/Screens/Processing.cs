@@ -34,11 +34,10 @@ namespace Core.Screens
 
 			// calculate vertical centered position
 			string text = Text.Phrases.Common.PROCESSING;
-			// Here c is a height; the result x is passed as the y argument, centring the text
-			// vertically on row 120 and placing it at x 135.
-			int c = SmallFont.MeasureChar(text[0])[1];
-			int x = 120 - c / 2;
-			SmallFont.DrawString(ref Display.Buffer, Text.Phrases.Common.PROCESSING + mDots, 135, x, false);
+			// The text is centred vertically on row 120 and placed at x 135.
+			int height = SmallFont.MeasureChar(text[0])[1];
+			int y = 120 - height / 2;
+			SmallFont.DrawString(ref Display.Buffer, Text.Phrases.Common.PROCESSING + mDots, 135, y, false);
 
 			if (aDisplay)
 				Display.Update(Display.Buffer);
@@ -55,12 +54,12 @@ namespace Core.Screens
 
 			// calculate horizontal centered position
 			string text = "Processing...";
-			int y = 0;
+			int width = 0;
 			foreach (char cText in text)
-				y += SmallFont.MeasureChar(cText)[0];
+				width += SmallFont.MeasureChar(cText)[0];
 
 			int x = 200; // half of 400
-			int xx = x - y / 2;
+			int xx = x - width / 2;
 			int yh = SmallFont.MeasureChar(Text.Phrases.Common.PROCESSING[0])[1];
 			int yy = 120 - yh / 2;
 

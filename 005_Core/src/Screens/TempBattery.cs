@@ -11,13 +11,13 @@ namespace Core.Screens
 		/// </summary>
 		public static void DrawBatteryLevel()
 		{
-			double gVoltage = Battery.Capacity;
+			double capacity = Battery.Capacity;
 
 			Drawing.DrawRectangle(328, 13, 22, 12, false, Drawing.PixelColor.White);
 			Drawing.DrawRectangle(330, 15, 18, 8, true, Drawing.PixelColor.Black);
-			Drawing.DrawRectangle(330, 15, 1 + Math.Max(Math.Min((int)(1 + 0.17 * gVoltage), 100), 1), 8, true, Drawing.PixelColor.White);
+			Drawing.DrawRectangle(330, 15, 1 + Math.Max(Math.Min((int)(1 + 0.17 * capacity), 100), 1), 8, true, Drawing.PixelColor.White);
 			Drawing.DrawRectangle(350, 15, 2, 8, false, Drawing.PixelColor.White);
-			TinyFont.DrawString(ref Display.Buffer, (int)gVoltage + "%", 362, 12, false);
+			TinyFont.DrawString(ref Display.Buffer, (int)capacity + "%", 362, 12, false);
 		}
 	}
 }
