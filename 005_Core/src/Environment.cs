@@ -134,7 +134,7 @@ namespace Core
 			if (aSkipPost)
 			{
 				byte[] data = { 0x0F, 0xF0, 0x0F, 0xF0, 0x0F, 0xF0 };
-				GHI.OSHW.Hardware.LowLevel.AddressSpace.Write(0x6000D0F2U, data, 0, data.Length);
+				GHI.OSHW.Hardware.LowLevel.AddressSpace.Write((uint)Hardware.SRAM.MemoryMap.BeginningOfTempSpace, data, 0, data.Length);
 			}
 
 			PowerState.RebootDevice(aHardReboot);
@@ -149,7 +149,7 @@ namespace Core
 			// Clears the six bytes that Reboot(true, ...) sets, so the next power-up does not
 			// inherit the skip flag.
 			byte[] data = new byte[6];
-			GHI.OSHW.Hardware.LowLevel.AddressSpace.Write(0x6000D0F2U, data, 0, data.Length);
+			GHI.OSHW.Hardware.LowLevel.AddressSpace.Write((uint)Hardware.SRAM.MemoryMap.BeginningOfTempSpace, data, 0, data.Length);
 
 			ShuttingDown = true;
 			KeyPad.IgnoreKeys = true;

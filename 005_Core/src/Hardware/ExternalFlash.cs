@@ -114,7 +114,7 @@ namespace Core.Hardware
         public static bool VerifyIdentification()
         {
             byte[] cmd = new byte[1 + 6];
-            byte[] rsp = new byte[6]; ;
+            byte[] rsp = new byte[6];
 
             InitCommand();
 
@@ -142,7 +142,7 @@ namespace Core.Hardware
         public static void Lock()
         {
             byte[] cmd = new byte[3];
-            byte[] rsp = new byte[2]; ;
+            byte[] rsp = new byte[2];
 
             InitCommand();
 
@@ -160,7 +160,7 @@ namespace Core.Hardware
         public static void Unlock()
         {
             byte[] cmd = new byte[3];
-            byte[] rsp = new byte[2]; ;
+            byte[] rsp = new byte[2];
 
             InitCommand();
 
@@ -179,7 +179,7 @@ namespace Core.Hardware
             bool ret = false;
 
             byte[] cmd = new byte[3];
-            byte[] rsp = new byte[2]; ;
+            byte[] rsp = new byte[2];
 
             InitCommand();
 

@@ -182,7 +182,7 @@ namespace Core.Hardware
 		{
 			// Any volume other than Low, Medium or High, including Off, produces no beep. The beep
 			// lasts 2, 10 or 30 ms.
-			if ((int)Environment.KeyPad.SoundVolumeLevel != (int)SoundVolume.Off)
+			if (Environment.KeyPad.SoundVolumeLevel != SoundVolume.Off)
 			{
 				if (Environment.KeyPad.SoundVolumeLevel == SoundVolume.Low)
 				{

@@ -21,7 +21,7 @@ namespace Core.Hardware {
         /// </summary>
         public static void LampSafetyCheck() {
             if (IsOn && LampOnTime != 0) {
-                if ((DateTime.Now.Ticks - LampOnTime) / 10000000 > LampTimeout)
+                if ((DateTime.Now.Ticks - LampOnTime) / TimeSpan.TicksPerSecond > LampTimeout)
                 {
                     Off();
                 }

@@ -45,10 +45,9 @@ namespace Core.Hardware
             {
                 TempVoltage = new AnalogInput(Cpu.AnalogChannel.ANALOG_2);
             }
-            AnalogInput ai = TempVoltage;
             for(int i = 0; i < aScansToAvg; i++)
             {
-                tmp += ai.ReadRaw();
+                tmp += TempVoltage.ReadRaw();
             }
             tmp /= aScansToAvg;
             return tmp;
@@ -80,8 +79,7 @@ namespace Core.Hardware
 
         public static float Read()
         {
-            float ret = (float)Read(1, true);
-            return ret;
+            return (float)Read(1, true);
         }
 
         
@@ -110,8 +108,7 @@ namespace Core.Hardware
                 // With the default coefficient of 1 the corrected and uncorrected values match.
                 if (aUseCorrection == true)
                 {
-                    double Temperature = local_temperature * CalibrationCoefficient;
-                    myReturn = Temperature;
+                    myReturn = local_temperature * CalibrationCoefficient;
                 }
                 else
                 {

@@ -72,7 +72,7 @@ namespace Core.Screens
         }
         public int DefaultItem()
         {
-            return (int)1;
+            return 1;
         }
         public string[] MenuItems()
         {

@@ -18,7 +18,7 @@ namespace Core.Screens
 
             // The background image is copied straight from external memory at 0x60000000 into the
             // display buffer, so the buffer length decides how much is read.
-            AddressSpace.Read(0x60000000u, Display.Buffer, 0, Display.Buffer.Length);
+            AddressSpace.Read((uint)SRAM.MemoryMap.MemoryTestBlockStart, Display.Buffer, 0, Display.Buffer.Length);
 
             if (Environment.ShuttingDown)
                 return;
@@ -61,11 +61,11 @@ namespace Core.Screens
 
         public void UpdateBatteryLevel(bool aUpdateDisplay, bool aIgnorePath, bool aUpdateBattery)
         {
-			double gVoltage;
+			double capacity;
 			if (aUpdateBattery)
-				gVoltage = Battery.Update();
+				capacity = Battery.Update();
 			else
-				gVoltage = Battery.Capacity;
+				capacity = Battery.Capacity;
 
             /* Cover up any existing drawing */
             Drawing.DrawRectangle(335, 6, 22, 12, false, Drawing.PixelColor.White);
@@ -78,7 +78,7 @@ namespace Core.Screens
 
 			// Maps 0-100 percent onto a bar of about 2-19 pixels inside the 18-pixel slot; for 50
 			// percent, 1 + (1 + 0.17 * 50) = 1 + 9 = 10.
-			int barWidth = 1 + Math.Max(Math.Min((int)(min + ((max - min) / 100.0f) * gVoltage), 100), 1);
+			int barWidth = 1 + Math.Max(Math.Min((int)(min + ((max - min) / 100.0f) * capacity), 100), 1);
 
             if (aIgnorePath)
             {
@@ -86,10 +86,10 @@ namespace Core.Screens
                 Drawing.DrawRectangle(357, 8, 2, 8, false, Drawing.PixelColor.White);
 
                 // Capped so the label never shows three digits and stays inside the screen edge.
-                if (gVoltage >= 100.0)
-                    gVoltage = 99.0;
+                if (capacity >= 100.0)
+                    capacity = 99.0;
 
-                TinyFont.DrawString(ref Display.Buffer, (int)gVoltage + "%", 365, 5, false);
+                TinyFont.DrawString(ref Display.Buffer, (int)capacity + "%", 365, 5, false);
 
                 if (aUpdateDisplay) 
                     Display.Update(Display.Buffer);

@@ -36,7 +36,7 @@ namespace Core.UI
 
         public override void OnRight(string aCurrentMenuItemText)
         {
-            CurrentSelectedItem = (int)MenuController.CurrentMenuItem;
+            CurrentSelectedItem = MenuController.CurrentMenuItem;
             DefaultVisibleItem = CurrentSelectedItem;
             Selection = aCurrentMenuItemText;
             return;

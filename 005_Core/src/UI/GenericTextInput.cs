@@ -74,7 +74,6 @@ namespace Core.UI
                 try
                 {
                     intValue = long.Parse(new string(Word));
-                    validateAndChange = true;
                     validateAndChange = value.Update(intValue);
                 }
                 catch (Exception E)
@@ -98,7 +97,6 @@ namespace Core.UI
                     {
                         throw new Exception("Error parsing value!");
                     }
-                    validateAndChange = true;
                     validateAndChange = value.Update(doubleValue);
                 }
                 catch
@@ -120,7 +118,6 @@ namespace Core.UI
                 if (CompleteMenu != null)
                 {
                     Beeper.On();
-                    validateAndChange = true;
                     MenuController.Setup(CompleteMenu);
                     if (MenuController.Render)
                     {

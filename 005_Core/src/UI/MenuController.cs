@@ -36,7 +36,7 @@ namespace Core.UI
         public static void Setup(IMenu aMenu, bool aShowProcessing)
         {
             CurrentMenu = aMenu;
-            string[] items = aMenu.MenuItems();
+            aMenu.MenuItems();
         }
 
         /// <summary>

@@ -54,11 +54,11 @@ namespace Core.Utils
             {
                 // Both branches copy a full 12882-byte image from fixed memory; only the source
                 // address differs between inverted and normal.
-                AddressSpace.Read(0x60006C4E, Display.Buffer, 0, 12882);
+                AddressSpace.Read((uint)SRAM.MemoryMap.Blank_Screen_Inverted, Display.Buffer, 0, 12882);
             }
             else
             {
-                AddressSpace.Read(0x60009EA0, Display.Buffer, 0, 12882);
+                AddressSpace.Read((uint)SRAM.MemoryMap.Blank_Screen_Normal, Display.Buffer, 0, 12882);
             }
         }
 

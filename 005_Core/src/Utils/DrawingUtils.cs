@@ -210,9 +210,9 @@ namespace Core.Utils {
                 Display.Buffer = new byte[12882];
             }
             if (aInvert) {
-                AddressSpace.Read(0x60006C4E, Display.Buffer, 0, 12882);
+                AddressSpace.Read((uint)SRAM.MemoryMap.Blank_Screen_Inverted, Display.Buffer, 0, 12882);
             } else {
-                AddressSpace.Read(0x60009EA0, Display.Buffer, 0, 12882);
+                AddressSpace.Read((uint)SRAM.MemoryMap.Blank_Screen_Normal, Display.Buffer, 0, 12882);
             }
         }
     }
