@@ -43,8 +43,8 @@ namespace Controller
 			Speaker.Init();
 
 			Environment.BootTime = DateTime.Now.Ticks;
-			Version verObj = Assembly.GetExecutingAssembly().GetName().Version;
-            Environment.Version = "v" + verObj.Major + "." + verObj.Minor + "." + verObj.Build + " build " + verObj.Revision;
+			Version version = Assembly.GetExecutingAssembly().GetName().Version;
+            Environment.Version = "v" + version.Major + "." + version.Minor + "." + version.Build + " build " + version.Revision;
 
             new MCU.Pins().SetLayout();
 
@@ -59,7 +59,7 @@ namespace Controller
 			Display.On();
 			if (PCB.PCBVersion == PCB.Version.BK_11)
 			{
-				Backlight.On((Backlight.IntensityLevel)3);
+				Backlight.On(Backlight.IntensityLevel.High);
 			}
 
 			byte[] productionTestResults = new byte[6];
@@ -67,7 +67,7 @@ namespace Controller
 			// The six bytes at this external RAM address are checked for a production-test bypass
 			// pattern. The same address is also used later as a screen backup area.
 			GHI.OSHW.Hardware.LowLevel.AddressSpace.Read(
-				0x6000D0F2u,
+				(uint)Core.Hardware.SRAM.MemoryMap.BeginningOfTempSpace,
 				productionTestResults,
 				0,
 				productionTestResults.Length);
@@ -81,7 +81,7 @@ namespace Controller
 				productionTestResults = new byte[6];
 				// The pattern is zeroed here so that the bypass applies to one boot only.
 				GHI.OSHW.Hardware.LowLevel.AddressSpace.Write(
-				0x6000D0F2u,
+				(uint)Core.Hardware.SRAM.MemoryMap.BeginningOfTempSpace,
 				productionTestResults,
 				0,
 				productionTestResults.Length);
@@ -181,9 +181,9 @@ namespace Controller
 				Drawing.ClearScreenBufferSlow(true);
 				// Fills two external RAM regions with a set pattern and then a cleared pattern,
 				// using the screen buffer as the source.
-				GHI.OSHW.Hardware.LowLevel.AddressSpace.Write(0x60006C4Eu, Display.Buffer, 0, Display.Buffer.Length);
+				GHI.OSHW.Hardware.LowLevel.AddressSpace.Write((uint)Core.Hardware.SRAM.MemoryMap.Blank_Screen_Inverted, Display.Buffer, 0, Display.Buffer.Length);
 				Drawing.ClearScreenBufferSlow(false);
-				GHI.OSHW.Hardware.LowLevel.AddressSpace.Write(0x60009EA0u, Display.Buffer, 0, Display.Buffer.Length);
+				GHI.OSHW.Hardware.LowLevel.AddressSpace.Write((uint)Core.Hardware.SRAM.MemoryMap.Blank_Screen_Normal, Display.Buffer, 0, Display.Buffer.Length);
                 Core.Utils.Debug.GC(true);
 			}
 
@@ -416,14 +416,14 @@ namespace Controller
 					// Backs up the boot screen before the low-battery warning overwrites it, then
 					// restores it after the beep.
 					GHI.OSHW.Hardware.LowLevel.AddressSpace.Write(
-						0x6000D0F2u,
+						(uint)Core.Hardware.SRAM.MemoryMap.BootupTemporaryScreenBuffer,
 						Display.Buffer,
 						0,
 						Display.Buffer.Length);
 					BatteryLow.Draw(false);
 					Beeper.ErrorCode(Beeper.ERROR_BATTERY_LOW);
 					GHI.OSHW.Hardware.LowLevel.AddressSpace.Read(
-						0x6000D0F2u,
+						(uint)Core.Hardware.SRAM.MemoryMap.BootupTemporaryScreenBuffer,
 						Display.Buffer,
 						0,
 						Display.Buffer.Length);

@@ -29,7 +29,7 @@ namespace Controller.POST
 
                 // Saves the current screen buffer to external RAM before the error message is
                 // drawn. It is read back before power-off.
-                GHI.OSHW.Hardware.LowLevel.AddressSpace.Write(0x6000D0F2u, Display.Buffer, 0, Display.Buffer.Length);
+                GHI.OSHW.Hardware.LowLevel.AddressSpace.Write((uint)Core.Hardware.SRAM.MemoryMap.BootupTemporaryScreenBuffer, Display.Buffer, 0, Display.Buffer.Length);
 
                 // This step reuses the settings-corrupt beep code, so a flash failure cannot be
                 // told apart by beeps alone.
@@ -45,7 +45,7 @@ namespace Controller.POST
                         "now shutdown."
                     },
                     true);
-                GHI.OSHW.Hardware.LowLevel.AddressSpace.Read(0x6000D0F2u, Display.Buffer, 0, Display.Buffer.Length);
+                GHI.OSHW.Hardware.LowLevel.AddressSpace.Read((uint)Core.Hardware.SRAM.MemoryMap.BootupTemporaryScreenBuffer, Display.Buffer, 0, Display.Buffer.Length);
                 Display.Off();
                 AnalogVoltage.Disable();
                 PowerSwitch.Off();

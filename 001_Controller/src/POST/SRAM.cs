@@ -19,8 +19,8 @@ namespace Controller.POST
                 // Uses a clone so that the read-back overwrites the copy and can be compared
                 // against the untouched Display.Buffer.
                 byte[] oldBuffer = (byte[])Display.Buffer.Clone();
-                GHI.OSHW.Hardware.LowLevel.AddressSpace.Write(0x60000000u, oldBuffer, 0, Display.Buffer.Length);
-                GHI.OSHW.Hardware.LowLevel.AddressSpace.Read(0x60000000u, oldBuffer, 0, Display.Buffer.Length);
+                GHI.OSHW.Hardware.LowLevel.AddressSpace.Write((uint)Core.Hardware.SRAM.MemoryMap.MemoryTestBlockStart, oldBuffer, 0, Display.Buffer.Length);
+                GHI.OSHW.Hardware.LowLevel.AddressSpace.Read((uint)Core.Hardware.SRAM.MemoryMap.MemoryTestBlockStart, oldBuffer, 0, Display.Buffer.Length);
 
                 result = BitUtils.CompareBytes(oldBuffer, Display.Buffer);
             }
