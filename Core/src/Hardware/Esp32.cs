@@ -481,7 +481,7 @@ namespace Core.Hardware
 			SerialPort.Write(buffer, 0, buffer.Length);
 
 			int responseTotalLengthBytes = 0;
-			int bytesLeft = 0;
+			int responseEnd = 0;
 			int dataStartIndex = 0;
 
 
@@ -490,16 +490,16 @@ namespace Core.Hardware
 				if (this.SerialPort.BytesToRead > 0)
 					this.SerialPort_DataReceived(null, null);
 
-				string bytesSent = Core.Utils.StringUtils.BetweenExact(dataReadString, "+IPD,", ":");
+				string payloadLength = Core.Utils.StringUtils.BetweenExact(dataReadString, "+IPD,", ":");
 
-				if (bytesSent.Length > 0)
+				if (payloadLength.Length > 0)
 				{
-					responseTotalLengthBytes = int.Parse(bytesSent);
-					// bytesLeft is the string length at which the payload is complete. For
+					responseTotalLengthBytes = int.Parse(payloadLength);
+					// responseEnd is the string length at which the payload is complete. For
 					// example, with the header at offset 0 as "+IPD,12:", dataStartIndex is 7 and
-					// bytesLeft is 20. The +1 used in Substring skips the ':' character.
-					dataStartIndex = dataReadString.IndexOf("+IPD," + bytesSent + ":") + 5 + bytesSent.Length;
-					bytesLeft = dataStartIndex + 1 + responseTotalLengthBytes;
+					// responseEnd is 20. The +1 used in Substring skips the ':' character.
+					dataStartIndex = dataReadString.IndexOf("+IPD," + payloadLength + ":") + 5 + payloadLength.Length;
+					responseEnd = dataStartIndex + 1 + responseTotalLengthBytes;
 					break;
 				}
 
@@ -523,12 +523,12 @@ namespace Core.Hardware
 			}
 
 			// No header before the timeout: nothing was received.
-			if (bytesLeft == 0)
+			if (responseEnd == 0)
 				return "";
 
 			if (aTimeoutMS == -1)
 			{
-				while (dataReadString.Length < bytesLeft)
+				while (dataReadString.Length < responseEnd)
 				{
 					if (this.SerialPort.BytesToRead > 0)
 						this.SerialPort_DataReceived(null, null);
@@ -539,7 +539,7 @@ namespace Core.Hardware
 			}
 			else
 			{
-				while (dataReadString.Length < bytesLeft)
+				while (dataReadString.Length < responseEnd)
 				{
 					if (this.SerialPort.BytesToRead > 0)
 						this.SerialPort_DataReceived(null, null);

@@ -119,13 +119,13 @@ namespace Core.Screens
             string text = aText;
 
             int c = 0;
-            int maxTries = 0;
+            int charactersCut = 0;
             while (FontUtils.MeasureString(FontUtils.FontSize.Small, text) > 390)
             {
                 // The cut always starts from the full text, so each pass drops one more character
                 // than the one before it.
-                text = aText.Substring(0, aText.Length - maxTries) + "...";
-                maxTries++;
+                text = aText.Substring(0, aText.Length - charactersCut) + "...";
+                charactersCut++;
             }
 
             foreach (char cText in text)
